@@ -1,0 +1,56 @@
+using ReportManager.Enum;
+using ReportManager.Model.BDBModel;
+using System.Runtime.Serialization;
+
+namespace ReportManager.Model.Polyline.AttributeModel
+{
+    /// <summary>
+    /// 征地面积范围标注
+    /// </summary>
+    public class RequisitionedLandModel : BaseModel
+    {
+
+        ///<summary>
+        /// 扩展类型
+        /// </summary>
+        public override EntityTypeDefinitionModel.ExtendTypeEnum ExtendType
+        {
+            get
+            {
+                return EntityTypeDefinitionModel.ExtendTypeEnum.Balcony;
+            }
+
+            protected set
+            {
+            }
+        }
+        /// <summary>
+        /// CAD 扩展界别使用的Key值
+        /// </summary>
+        protected override string ExtendChildName { get { return "RequisitionedLand"; } }
+
+        /// <summary>
+        /// 地块编号
+        /// </summary>
+        [DataMember]
+        public string PlotNumber { get; set; }
+
+        /// <summary>
+        /// 用地性质
+        /// </summary>
+        [DataMember]
+        public string NatureOfLandUse { get; set; }
+
+        /// <summary>
+        /// 实体面积
+        /// </summary>
+        [DataMember]
+        public string PhysicalArea { get; set; }
+
+        /// <summary>
+        /// 类型
+        /// </summary>
+        [DataMember]
+        public string ReadClass { get; set; }
+    }
+}

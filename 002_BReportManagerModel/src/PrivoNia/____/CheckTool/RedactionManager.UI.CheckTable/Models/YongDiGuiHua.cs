@@ -1,0 +1,42 @@
+namespace RedactionManager.UI.CheckTable.Models
+{
+    public class YongDiGuiHua: ModelBase
+    {
+        public string XH { get; set; }
+        public string NR { get; set; }
+        public string Ruler { get; set; }
+        public string GH { get; set; }
+        public string GH_Unit { get; set; }
+        public string SJ { get; set; }
+        public string SJ_Unit { get; set; }
+        public string State { get; set; }
+        private string _StateChange = "0";
+        public string StateChange
+        {
+            get { return _StateChange; }
+            set { _StateChange = value; NotifyPropertyChanged("StateChange"); }
+        }
+
+        private string _DesignAdvice = "";
+
+        public string DesignAdvice
+        {
+            get { return _DesignAdvice; }
+            set { _DesignAdvice = value; NotifyPropertyChanged("DesignAdvice"); }
+        }
+
+
+        private string _checksuggest;
+        public string CheckSuggest
+        {
+            get => _checksuggest;
+            set
+            {
+                _checksuggest = value;
+                NotifyPropertyChanged("CheckSuggest");
+            }
+        }
+
+        public PointObjectEx PdfPoint { get; set; }
+    }
+}

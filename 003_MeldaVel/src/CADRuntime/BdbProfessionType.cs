@@ -1,0 +1,40 @@
+namespace MeldaVel
+{
+    public enum BdbProfessionType
+    {
+        e_Pipe_H = 1,
+        e_Pipe_V = 2,
+        e_Factory_H = 3,
+        e_Factory_V = 4,
+        e_Gallery_Plan = 5,
+        e_Gallery_H = 6,
+        e_Gallery_V = 7,
+        e_Road_H = 8,
+        e_Road_V = 9,
+        e_Bridge_H = 10,
+        e_Bridge_V = 11,
+        e_River_Plan = 12,
+        e_River_H = 13,
+        e_River_V = 14,
+        e_Railway_MainStation = 15,
+        e_RailwayAttatch = 16,
+        e_RailwayGroundStation = 17,
+        e_RailwayRangeAttatch = 18,
+        e_Railway_UnderRange = 0x13,
+        e_Railway_HighLevelRange = 20,
+        e_Railway_RoadRangeH = 0x15,
+        e_Railway_RoadRangeV = 0x16,
+        e_Railway_CarBase = 0x17,
+        e_Railway_H = 0x18,
+        e_Railway_V = 0x19,
+        e_RailwayManyStation = 0x1a,
+        e_RailwayManyRange = 0x1b,
+        e_RailwayManyCar = 0x1c,
+        e_RailwayManyAttatch = 0x1d,
+        e_BigwayZhanfang = 30,
+        e_BigwayShengchan = 0x1f,
+        e_BigwayChangzhan = 0x20,
+        e_BigwayQujian = 0x21,
+        e_Invalid = 0x3e7
+    }
+}

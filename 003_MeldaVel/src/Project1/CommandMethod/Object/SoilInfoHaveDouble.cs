@@ -1,0 +1,7 @@
+namespace MeldaVel
+{
+    public class CSoilInfoHaveDouble: CSoilInfo
+    {
+        public double dblDepth { get; set; }
+    }
+}
