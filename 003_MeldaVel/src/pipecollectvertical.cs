@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using CSBuildMainPicMgd;
 using GeolibAdapter;
 using Microsoft.Win32;
 using MeldaVel.interactive.input;

@@ -17,19 +17,14 @@ using System.Collections.Generic;
 
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using RedactionUtil.CadUtils;
 using System.Windows.Documents;
 using System.Windows.Media.Imaging;
-using RedactionManager.UtilityTool;
 using System.IO.Compression;
 using System.ComponentModel;
-using CSCrvModel;
-using RedactionUtil;
 using ReportManager;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Forms.Integration;
 using Autodesk.AutoCAD.ApplicationServices;
-using static RedactionUtil.Utils;
 using Image = System.Windows.Controls.Image;
 using Color = System.Windows.Media.Color;
 

@@ -12,7 +12,6 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.PlottingServices;
 using System.Drawing.Drawing2D;
-using Autodesk.CADExtension.Wrappers.Import;
 using System.Text.RegularExpressions;
 using Autodesk.AutoCAD.BoundaryRepresentation;
 

@@ -3,8 +3,6 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using AutoCAD;
-using AutoCADComponent.CadOverrule;
-using AutoCADComponent.ext;
 using System.Collections.Generic;
 using System.Linq;
 using Table = Autodesk.AutoCAD.DatabaseServices.Table;

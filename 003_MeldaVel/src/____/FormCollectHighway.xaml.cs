@@ -17,34 +17,6 @@ using System.Windows.Input;
 namespace MeldaVel
 {
 
-    //高速信息
-    public class CRoadInfo
-    {
-        public string index { get; set; }
-        public string name1 { get; set; }
-        public string name2 { get; set; }
-        public string name3 { get; set; }
-        public string name4 { get; set; }
-        public string name5 { get; set; }
-        public string name6 { get; set; }
-        public string name7 { get; set; }
-        public string name8 { get; set; }
-        public string name9 { get; set; }
-        public string name10 { get; set; }
-        public string name11 { get; set; }
-        public string name12 { get; set; }
-        public string name13 { get; set; }
-        public string name14 { get; set; }
-        public string name15 { get; set; }
-        public string name16 { get; set; }
-        public string name17 { get; set; }
-        public string name18 { get; set; }
-        public string name19 { get; set; }
-        public XDBXYZ ptLeftDown { get; set; }
-        public XDBXYZ ptRightUp { get; set; }
-        public XDBXYZ ptlocation { get; set; }
-        public XDBXYZ ptbz { get; set; }
-    }
     public partial class FormCollectHighway : Window
     {
         public static string sProjectName;

@@ -12,7 +12,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using MeldaVel.interactive.input;
 using GeolibAdapter;
-using RedactionManager.Report;
 
 namespace MeldaVel
 {

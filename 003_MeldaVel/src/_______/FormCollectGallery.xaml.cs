@@ -13,13 +13,10 @@ using MeldaVel.AppConfig;
 using Autodesk.AutoCAD.ApplicationServices;
 using System.Linq;
 using ReportManager.Model;
-using ReportManager.View;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Runtime;
 using System.Windows.Input;
 using System.Globalization;
-using GeoPatGZ.NewModel;
-using static GeoPatGZ.NewModel.CSharpTransXYZ;
 using GeolibAdapter;
 
 namespace MeldaVel

@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using CurveModel;
 using CurveModelHelperTrans;
 using GeolibAdapter;
 using System;
@@ -16,7 +15,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using AutoCAD;
-using MeldaVel.BDB3_2;
 using MeldaVel.interactive.input;
 
 namespace MeldaVel

@@ -1,4 +1,3 @@
-using ReportManager.Enum;
 using ReportManager.Model.BDBModel;
 using System;
 using System.Collections.Generic;

@@ -7,13 +7,10 @@ using System.Collections.ObjectModel;
 using System.Windows.Forms.Integration;
 using Autodesk.AutoCAD.ApplicationServices;
 using MeldaVel.interactive.input;
-using MeldaVel.UI;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.ApplicationServices.Core;
-using MeldaVel.interactive.readdwg;
 using System.Windows.Markup;
-using MeldaVel.utils;
 using Autodesk.AutoCAD.EditorInput;
 
 namespace MeldaVel

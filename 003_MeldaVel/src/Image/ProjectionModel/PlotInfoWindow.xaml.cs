@@ -3,18 +3,11 @@ using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
-using MeldaVel.interactive.input;
-using MeldaVel.UI;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using System.ComponentModel;
 using Autodesk.AutoCAD.Runtime;
-using MeldaVel.interactive.draw;
-using MeldaVel.interactive.geometry;
-using MeldaVel.todwg;
-using MeldaVel.interactive.readdwg;
-using MeldaVel.data.modeldata.energy;
 using System.Windows.Media.Media3D;
 
 namespace MeldaVel

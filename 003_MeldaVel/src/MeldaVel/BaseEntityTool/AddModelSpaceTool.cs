@@ -1,6 +1,5 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.CADExtension.Wrappers.Import;
 using System;
 
 namespace MeldaVel

@@ -15,7 +15,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.PlottingServices;
 using MeldaVel.AppConfig;
 using MeldaVel.Command;
-using FileService = MeldaVel.WPF.FileService;
 using Object = System.Object;
 using static MeldaVel.Command.GenerateBDB;
 using static MeldaVel.interactive.input.MathKit;

@@ -19,8 +19,6 @@ using GeolibAdapter;
 using CurveModelHelperTrans;
 using System.Windows.Forms;
 
-using CSCrvModel;
-using MyLineType;
 
 using MeldaVel.interactive.input;
 using System.Text.RegularExpressions;

@@ -17,21 +17,16 @@ using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 using dbg=Autodesk.AutoCAD.GraphicsSystem;
 
 using Autodesk.AutoCAD.Runtime;
-using static MeldaVel.pipeline.BuildPipeUtils;
-using static MeldaVel.pipepile.BuildTubePileUtils;
 
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Exception = System.Exception;
 using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
 using geometry=Autodesk.AutoCAD.Geometry;
-using MeldaVel.utils;
 using Autodesk.AutoCAD.EditorInput;
 using System.Data;
 
 using GeolibAdapter;
-using CADWPFGeoAdapter;
 using System.Collections.ObjectModel;
-using MeldaVel.pipe;
 
 namespace MeldaVel
 {

@@ -12,11 +12,9 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;
 
-using MeldaVel.dbhelper;
 using GeolibAdapter;
 using MeldaVel.interactive.input;
 using System.Collections.ObjectModel;
-using MeldaVel.draw;
 using unvell.ReoGrid;
 
 namespace MeldaVel

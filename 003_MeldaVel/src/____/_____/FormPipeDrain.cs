@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.Internal;
 using MeldaVel.interactive.input;
-using MeldaVel.Utils;
 using ReportManager.Model;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -12,8 +12,6 @@ namespace MeldaVel
 {
     partial class CommonDeal
     {
-        public static Point3d m_pLeftDown;
-        public static Point3d m_ptRightUp;
         public static bool GetEntityByWindow() 
         {
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;

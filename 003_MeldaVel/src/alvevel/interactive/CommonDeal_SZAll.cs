@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using System.IO.Compression;
 
-using cscad;
 
 using Autodesk.AutoCAD;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -17,7 +16,6 @@ using Exception = System.Exception;
 
 using GeolibAdapter;
 using unvell.ReoGrid;
-using RenvaVio;
 using MeldaVel.interactive.input;
 namespace MeldaVel {
     internal partial class CommonDeal {

@@ -17,7 +17,6 @@ namespace MeldaVel
 	using Autodesk.AutoCAD.ApplicationServices;
 	using AutoCAD;
 	using Autodesk.AutoCAD.ApplicationServices.Core;
-	using CSCrvModel;
 	using System.Collections.ObjectModel;
 	using RedactionManager.UI.CheckTable;
 

@@ -1,4 +1,3 @@
-using ReportManager.Enum;
 using ReportManager.Model.BDBModel;
 
 namespace ReportManager.Model.Polyline.AttributeModel

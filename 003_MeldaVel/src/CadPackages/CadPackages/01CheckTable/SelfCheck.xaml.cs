@@ -1,6 +1,3 @@
-using Prj2000Api;
-using RedactionManager.UI.CheckTable.ViewModel;
-using RedactionManager.UI.RedactionData;
 using MeldaVel;
 using System;
 using System.Collections.Generic;

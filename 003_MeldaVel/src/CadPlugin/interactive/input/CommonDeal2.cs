@@ -6,7 +6,6 @@ using Autodesk.AutoCAD.Geometry;
 using GeolibAdapter;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
-using static MeldaVel.AcadHelper;
 namespace MeldaVel
 {
     class CTextMinMaxInfo : IComparable<CTextMinMaxInfo> 

@@ -15,20 +15,13 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using MeldaVel.interactive.input;
-using DBDrawView;
-using ModelerLib;
-using MeldaVel.balloon;
 using System.IO;
 using System.Windows.Interop;
-using MeldaVel.interactive.draw;
-using MeldaVel.excelOperate;
 using Autodesk.AutoCAD.ApplicationServices.Core;
-using BindingData;
 using System.Globalization;
 using System.Windows.Media.Imaging;
 using MeldaVel.AppConfig;
 using GeolibAdapter;
-using CSCrvModel.SZCsharpAcadCrv;
 using CurveModelHelperTrans;
 
 namespace MeldaVel

@@ -13,11 +13,8 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using GeolibAdapter;
-using BdbInterface;
-using GuiDictionary.Dictionary;
 using MeldaVel.interactive.input;
 using RedactionManager.UI.CheckTable;
-using MeldaVel.轨道交通.工程分界定界线;
 using MeldaVel.轨道交通.区间关联;
 using System.Globalization;
 

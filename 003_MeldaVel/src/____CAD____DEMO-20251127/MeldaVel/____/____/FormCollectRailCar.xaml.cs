@@ -20,7 +20,6 @@ using MeldaVel.interactive.input;
 using System.Linq.Expressions;
 using System.Windows.Threading;
 using unvell.ReoGrid;
-using unvell.ReoGrid.Events;
 using Autodesk.AutoCAD;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 using RedactionManager.UI.CheckTable;

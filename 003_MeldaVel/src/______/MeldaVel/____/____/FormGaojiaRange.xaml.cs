@@ -12,7 +12,6 @@ using Autodesk.AutoCAD.EditorInput;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices;
 using GeolibAdapter;
 using Autodesk.AutoCAD.Geometry;
-using MeldaVel.规划审查;
 using MeldaVel.轨道交通.区间关联;
 using Autodesk.AutoCAD.ApplicationServices;
 using AutoCAD;

@@ -14,10 +14,8 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.EditorInput;
 using CurveModelHelperTrans;
-using MeldaVel.Jobs.PipeLine;
 using RedactionManager.UI.CheckTable;
 using GeolibAdapter;
-using ReportManager.Common;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace MeldaVel

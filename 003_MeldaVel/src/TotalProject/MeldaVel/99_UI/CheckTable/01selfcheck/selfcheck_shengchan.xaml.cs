@@ -14,16 +14,11 @@ using System.IO;
 using System.Collections.Generic;
 using System.Windows.Shapes;
 using System.Collections.ObjectModel;
-using WindowsFormsApp;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
-using MeldaVel.ExtInspect.ZhanFang.ZhanTu.SubmitInfo;
-using AcHelper;
 using Point = System.Windows.Point;
 using System.Windows.Threading;
-using MeldaVel.ExtInspect.ZhanFang.ZhanChangTu.SubmitInfo;
 using ReportManager;
-using MeldaVel.ExtInspect.ZhanFang.ChangShang.SubmitInfo;
 
 namespace RedactionManager.UI.CheckTable
 {

@@ -16,7 +16,6 @@ using RedactionManager.UI.CheckTable;
 using System.Windows.Media;
 using System.Windows.Controls;
 using CSharp = Microsoft.CSharp;
-using RedactionManager.Model;
 
 namespace MeldaVel
 {

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
-using static MeldaVel.DrawUtils;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Geometry;
 using GeolibAdapter;
-using Autodesk.AutoCAD.UI;
 using MeldaVel.interactive.input;
 
 namespace MeldaVel

@@ -5,11 +5,9 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using unvell.ReoGrid;
-using unvell.ReoGrid.Events;
 using System.Windows;
 using System.Collections.Generic;
 using MeldaVel.interactive.input;
-using MeldaVel.zhuangpei;
 using AcadCOM = AutoCAD;
 using Autodesk.AutoCAD.Windows;
 

@@ -13,8 +13,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
 
-using GeometryExtensions;
-using HatchLib;
 using GeolibAdapter;
 using System.Resources;
 using Microsoft.Win32;
