@@ -83,6 +83,7 @@ namespace MeldaVel
         public static FormCollectGallery g_FormCollectGallery = null;
         public static FormCollectBriage g_FormCollectBriage = null;
         public static FormCollectRailway g_FormCollectRailway = null;
+        public static FormCollectRoad g_FormCollectRoad = null;
 
         //地铁站房
         public static FormZhanfang g_FormZhanfang = null;
@@ -619,6 +620,16 @@ namespace MeldaVel
         {
             g_FormCollectBriage = new FormCollectBriage();
             Application.ShowModelessWindow(g_FormCollectBriage);
+        }
+        #endregion
+
+        #region 道路
+        //道路
+        [CommandMethod("cmdCollectRoad")]
+        public void cmdCollectRoad()
+        {
+            g_FormCollectRoad = new FormCollectRoad();
+            Application.ShowModelessWindow(g_FormCollectRoad);
         }
         #endregion
 
