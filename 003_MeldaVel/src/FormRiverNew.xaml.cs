@@ -432,7 +432,7 @@ namespace MeldaVel
 
             // 对这些件进行分组
             groupedLines = LineGrouping.GroupLines(listLines);
-            LineGrouping.RemoveSmallGroups(ref groupedLines);
+            LineGrouping.RemoveSmallGroups(ref groupedLines, 3);
             if (groupedLines.Count == 0) return;
 
             var nearestGroup = LineGrouping.FindNearestGroup(pRiverSegment.Position, groupedLines);

@@ -91,9 +91,9 @@ namespace MeldaVel
                 else
                     return;
             }
-            catch (Exception exc)
+            catch (System.Exception exc)
             {
-                Document doc = Application.DocumentManager.MdiActiveDocument;
+                Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 doc.Editor.WriteMessage("桩号初始化异常，异常原因：" + exc.Message + "。\n");
             }
         }

@@ -20,7 +20,7 @@ namespace DeliverySaveRibbon
                 var button = (Autodesk.Windows.RibbonButton)parameter;
                 if(button.CommandParameter != null)
                 {
-                    Document doc = Application.DocumentManager.MdiActiveDocument;
+                    Autodesk.AutoCAD.ApplicationServices.Document doc = Application.DocumentManager.MdiActiveDocument;
                     doc.SendStringToExecute(button.CommandParameter.ToString(), true, false, false);
                 }
             }

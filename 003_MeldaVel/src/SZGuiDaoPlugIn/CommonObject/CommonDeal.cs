@@ -449,7 +449,7 @@ namespace MeldaVel
         /// <param name="dXRight"></param>
         /// <param name="listTextPos"></param>
         /// <param name="listTextInRange"></param>
-        public static void CollectTextInRange(double dXLeft, double dXRight,double dYUp, double dYDown, List<Autodesk.AutoCAD.DatabaseServices.DBText> listTextPos, List<Autodesk.AutoCAD.DatabaseServices.DBText> listTextInRange)
+        public static List<DBText> CollectTextInRange(double dXLeft, double dXRight,double dYUp, double dYDown, List<Autodesk.AutoCAD.DatabaseServices.DBText> listTextPos, List<Autodesk.AutoCAD.DatabaseServices.DBText> listTextInRange)
         {
             List<Autodesk.AutoCAD.DatabaseServices.DBText> listTextLeft = new List<Autodesk.AutoCAD.DatabaseServices.DBText>();
             if (listTextInRange == null)
@@ -471,13 +471,14 @@ namespace MeldaVel
                     listTextLeft.Add(item);
                 }
             }
-            if (listTextInRange.Count == 0) return;
+            if (listTextInRange.Count == 0) return listTextInRange;
             listTextInRange.Sort((Autodesk.AutoCAD.DatabaseServices.DBText x, Autodesk.AutoCAD.DatabaseServices.DBText y) =>
             {
                 Point3d ptX = x.Position;
                 return -ptX.Y.CompareTo(y.Position.Y);
             });
             listTextPos = listTextLeft;
+            return listTextInRange;
         }
 
 

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using System;
 using System.Collections.Generic;
-using System.Net.Configuration;
 using System.Windows.Annotations;
 using ReportManager;
 using System.Xml.Serialization;

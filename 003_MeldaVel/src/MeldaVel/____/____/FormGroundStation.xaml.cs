@@ -709,7 +709,7 @@ namespace MeldaVel
                 var w = ptRightUp.X - ptLeftBottom.X;
                 List<DBText> listTitles1 = new List<DBText>();
 
-                if (!CommonDeal.GetLeftRightRange(listAllBoundLines2, title_row2, out range_x_left, out range_x_right, w * 50))
+                if (!CommonDeal.GetLeftRightRange(listAllBoundLines2, title_row2, ref range_x_left, ref range_x_right, w * 50))
                 {
                     return;
                 }
@@ -722,7 +722,7 @@ namespace MeldaVel
                 if (title_row3 == null)
                     return;
                 List<DBText> listTitles2 = new List<DBText>();
-                if (!CommonDeal.GetLeftRightRange(listAllBoundLines2, title_row3, out range_x_left, out range_x_right, w * 50))
+                if (!CommonDeal.GetLeftRightRange(listAllBoundLines2, title_row3, ref range_x_left, ref range_x_right, w * 50))
                 {
                     return;
                 }
@@ -746,7 +746,7 @@ namespace MeldaVel
 
                     string t1 = CommonDeal.Collect_CellInfo(range_y_down3, range_y_up3, listTitles1);
                     Point3d ptGeo = new Point3d();
-                    string t2 = CommonDeal.Collect_CellInfo(range_y_down3, range_y_up3, listTitles2, out ptGeo);
+                    string t2 = CommonDeal.Collect_CellInfo(range_y_down3, range_y_up3, listTitles2, ref ptGeo);
                     listGroundStation_MainInfo.Add(new CCoutInfo
                     {
                         index = listGroundStation_MainInfo.Count + 1,
@@ -766,7 +766,7 @@ namespace MeldaVel
                     Point3d ptCenter = new Point3d(0.5 * (listValueX.First() + listValueX.Last()),
                         0.5 * (listValueY.First() + listValueY.Last()),0);
                     Point3d ptLeftDown = new Point3d(listValueX.First(), listValueY.First(),0);
-                    Point3d ptRightUp = new Point3d(listValueX.Last(), listValueY.Last(),0);
+                    ptRightUp = new Point3d(listValueX.Last(), listValueY.Last(),0);
                     foreach (var item in listGroundStation_MainInfo)
                     {
                         item.ptLeftDown= MathKit.Trans2XYZPoint(ptLeftDown);
@@ -891,7 +891,7 @@ namespace MeldaVel
             var w = ptRightUp.X - ptLeftBottom.X;
             range_y_up = textTitle1.Bounds.Value.MinPoint.Y - w * 0.1;
 
-            if (!CommonDeal.GetLeftRightRange(listHLines, textTitle1, out range_x_left, out range_x_right, h))
+            if (!CommonDeal.GetLeftRightRange(listHLines, textTitle1, ref range_x_left, ref range_x_right, h))
             {
                 return;
             }
@@ -912,7 +912,7 @@ namespace MeldaVel
             }
 
             List<DBText> listValueX = new List<DBText>();
-            if (!CommonDeal.GetLeftRightRange(listHLines, nearX, out range_x_left, out range_x_right, h))
+            if (!CommonDeal.GetLeftRightRange(listHLines, nearX, ref range_x_left, ref range_x_right, h))
             {
                 return;
             }
@@ -928,7 +928,7 @@ namespace MeldaVel
             }
 
             List<DBText> listValueY = new List<DBText>();
-            if (!CommonDeal.GetLeftRightRange(listHLines, nearY, out range_x_left, out range_x_right, h))
+            if (!CommonDeal.GetLeftRightRange(listHLines, nearY, ref range_x_left, ref range_x_right, h))
             {
                 return;
             }
@@ -941,7 +941,7 @@ namespace MeldaVel
                 double range_y_up3 = ptLeftBottom3.Y - h3 * 0.8;
                 double range_y_down3 = ptRightUp3.Y + h3 * 0.8;
 
-                if (!CommonDeal.GetUpDownRange(listVLines, item3, out range_y_down3, out range_y_up3, h))
+                if (!CommonDeal.GetUpDownRange(listVLines, item3, ref range_y_down3, ref range_y_up3, h))
                     continue;
 
                 //分布查找

@@ -142,9 +142,9 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="sender"></param>
         private void CollapseStackPanel(object sender)
         {
-            var st = RedactionManager.UI.Controls.FindParent<System.Windows.Controls.StackPanel>((sender as System.Windows.Controls.DockPanel));
+            var st = RedactionManager.UI.CheckTable.Controls.FindParent<System.Windows.Controls.StackPanel>((sender as System.Windows.Controls.DockPanel));
             System.Collections.ObjectModel.ObservableCollection<System.Windows.Controls.Grid> t = new System.Collections.ObjectModel.ObservableCollection<System.Windows.Controls.Grid>();
-            RedactionManager.UI.Controls.GetChildObjects<System.Windows.Controls.Grid>(st, typeof(System.Windows.Controls.Grid)).ForEach(new System.Action<System.Windows.Controls.Grid>(x =>
+            RedactionManager.UI.CheckTable.Controls.GetChildObjects<System.Windows.Controls.Grid>(st, typeof(System.Windows.Controls.Grid)).ForEach(new System.Action<System.Windows.Controls.Grid>(x =>
             {
                 t.Add(x);
             }));
@@ -315,9 +315,9 @@ namespace RedactionManager.UI.CheckTable
 
         private void JZJUTextBlock_PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            var baseGrid = RedactionManager.UI.Controls.FindParent<System.Windows.Controls.Grid>((RedactionManager.UI.Controls.FindParent<System.Windows.Controls.Grid>((RedactionManager.UI.Controls.FindParent<System.Windows.Controls.Grid>((sender as System.Windows.Controls.Border))))));
+            var baseGrid = RedactionManager.UI.CheckTable.Controls.FindParent<System.Windows.Controls.Grid>((RedactionManager.UI.CheckTable.Controls.FindParent<System.Windows.Controls.Grid>((RedactionManager.UI.CheckTable.Controls.FindParent<System.Windows.Controls.Grid>((sender as System.Windows.Controls.Border))))));
             System.Collections.ObjectModel.ObservableCollection<System.Windows.Controls.Border> t = new System.Collections.ObjectModel.ObservableCollection<System.Windows.Controls.Border>();
-            RedactionManager.UI.Controls.GetChildObjects<System.Windows.Controls.Border>(baseGrid, typeof(System.Windows.Controls.Border)).ForEach(new System.Action<System.Windows.Controls.Border>(x =>
+            RedactionManager.UI.CheckTable.Controls.GetChildObjects<System.Windows.Controls.Border>(baseGrid, typeof(System.Windows.Controls.Border)).ForEach(new System.Action<System.Windows.Controls.Border>(x =>
             {
                 t.Add(x);
             }));
