@@ -727,7 +727,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e"></param>
         private void Image_MouseDown_Position_StationMain(object sender, MouseButtonEventArgs e)
         {
-
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         /// <summary>
         /// 站点/接收井主体建筑物（构筑物）设计指标和荷载
@@ -736,7 +736,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e"></param>
         private void Image_MouseDown_Position_StationMainDesign(object sender, MouseButtonEventArgs e)
         {
-
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         /// <summary>
         /// 站点/接收井主体控制图纸退让管线区域
@@ -745,7 +745,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e"></param>
         private void Image_MouseDown_Position_StationMainPoint(object sender, MouseButtonEventArgs e)
         {
-
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         /// <summary>
         /// 站点附属建筑物
@@ -754,7 +754,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e"></param>
         private void Image_MouseDown_Position_StationAttatchDesign(object sender, MouseButtonEventArgs e)
         {
-
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
      
         /// <summary>
@@ -764,7 +764,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e"></param>
         private void Image_MouseDown_Position_UnderRange_OutsidePointInfo(object sender, MouseButtonEventArgs e)
         {
-
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         /// <summary>
@@ -774,7 +774,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e"></param>
         private void Image_MouseDown_Position_UnderRange_ControlPointInfo(object sender, MouseButtonEventArgs e)
         {
-
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         /// <summary>
         /// 区间矩形信息主体建筑物（构筑物）设计指标和荷载
@@ -783,8 +783,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e"></param>
         private void Image_MouseDown_Position_UnderRange_DesignInfo(object sender, MouseButtonEventArgs e)
         {
-
-
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         #endregion
@@ -1163,7 +1162,7 @@ namespace RedactionManager.UI.CheckTable
         {
             try
             {
-
+                SelfCheckTools.Image2PDFEx(mss, output_file);
             }
             catch (Exception)
             {

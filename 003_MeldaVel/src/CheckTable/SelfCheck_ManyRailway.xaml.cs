@@ -396,21 +396,27 @@ namespace RedactionManager.UI.CheckTable
         }
         private void Image_MouseDown_Position_StationMain(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_StationMainDesign(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_StationMainPoint(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_StationAttatchDesign(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_UnderRange_OutsidePointInfo(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_UnderRange_DesignInfo(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         #endregion
 
@@ -752,6 +758,7 @@ namespace RedactionManager.UI.CheckTable
         {
             try
             {
+                SelfCheckTools.Image2PDFEx(mss, output_file);
             }
             catch (Exception e)
             {

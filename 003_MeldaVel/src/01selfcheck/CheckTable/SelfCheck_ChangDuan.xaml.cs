@@ -447,6 +447,7 @@ namespace RedactionManager.UI.CheckTable
         }
         public void Image2PDFEx(List<System.IO.MemoryStream> mss, string output_file)
         {
+            SelfCheckTools.Image2PDFEx(mss, output_file);
         }
         public IntPtr BytesToIntptr(byte[] bytes)
         {

@@ -361,6 +361,7 @@ namespace RedactionManager.UI.CheckTable
         /// </summary>
         private void Image_MouseDown_Position_StationMain(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         /// <summary>
@@ -368,6 +369,7 @@ namespace RedactionManager.UI.CheckTable
         /// </summary>
         private void Image_MouseDown_Position_StationMainDesign(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         /// <summary>
@@ -375,6 +377,7 @@ namespace RedactionManager.UI.CheckTable
         /// </summary>
         private void Image_MouseDown_Position_StationMainPoint(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         /// <summary>
@@ -382,6 +385,7 @@ namespace RedactionManager.UI.CheckTable
         /// </summary>
         private void Image_MouseDown_Position_StationAttatchDesign(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         /// <summary>
@@ -389,6 +393,7 @@ namespace RedactionManager.UI.CheckTable
         /// </summary>
         private void Image_MouseDown_Position_RoadBase_OutsidePointInfo(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         /// <summary>
@@ -396,6 +401,7 @@ namespace RedactionManager.UI.CheckTable
         /// </summary>
         private void Image_MouseDown_Position_RoadBase_DesignInfo(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
 
@@ -797,7 +803,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="output_file">文件名</param>
         public void Image2PDFEx(List<MemoryStream> mss, string output_file)
         {
-
+            SelfCheckTools.Image2PDFEx(mss, output_file);
         }
 
 

@@ -902,6 +902,7 @@ namespace RedactionManager.UI.CheckTable {
 
         public void Image2PDFEx(List<MemoryStream> mss, string output_file) {
             try {
+                SelfCheckTools.Image2PDFEx(mss, output_file);
             }
             catch (Exception) {
                 System.Windows.Forms.MessageBox.Show("导出失败！", "消息");

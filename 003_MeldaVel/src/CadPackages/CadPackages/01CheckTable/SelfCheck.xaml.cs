@@ -890,7 +890,7 @@ namespace RedactionManager.UI.CheckTable
         {
             try
             {
-                
+                SelfCheckTools.Image2PDFEx(mss, output_file);
             }
             catch (Exception)
             {

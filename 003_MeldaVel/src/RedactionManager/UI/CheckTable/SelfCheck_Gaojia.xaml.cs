@@ -392,21 +392,27 @@ namespace RedactionManager.UI.CheckTable
 
         private void Image_MouseDown_Position_StationMain(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_StationMainDesign(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_StationMainPoint(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_StationAttatchDesign(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_Gaojia_OutsidePointInfo(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         private void Image_MouseDown_Position_Gaojia_DesignInfo(object sender, MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         #endregion
@@ -759,6 +765,7 @@ namespace RedactionManager.UI.CheckTable
         }
         public void Image2PDFEx(List<System.IO.MemoryStream> mss, string output_file)
         {
+            SelfCheckTools.Image2PDFEx(mss, output_file);
         }
         public IntPtr BytesToIntptr(byte[] bytes)
         {

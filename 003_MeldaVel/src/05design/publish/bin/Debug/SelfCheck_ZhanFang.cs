@@ -389,7 +389,7 @@ namespace RedactionManager.UI.CheckTable
         }
         public void Image2PDFEx(System.Collections.Generic.List<System.IO.MemoryStream> mss, string output_file)
         {
-
+            SelfCheckTools.Image2PDFEx(mss, output_file);
         }
         /// <summary>  
         /// Copies a byte array into unmanaged memory  

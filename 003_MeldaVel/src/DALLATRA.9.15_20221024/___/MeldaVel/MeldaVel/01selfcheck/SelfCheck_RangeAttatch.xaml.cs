@@ -228,10 +228,12 @@ namespace RedactionManager.UI.CheckTable
         #region 定位
         private void Image_MouseDown_Position_PointInfo(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
 
         private void Image_MouseDown_Position_DesignInfo(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            SelfCheckTools.ZoomToItem(((FrameworkElement)sender).Tag);
         }
         #endregion
 
@@ -546,6 +548,7 @@ namespace RedactionManager.UI.CheckTable
 
         public void Image2PDFEx(List<MemoryStream> mss, string output_file)
         {
+            SelfCheckTools.Image2PDFEx(mss, output_file);
         }
 
         public IntPtr BytesToIntptr(byte[] bytes)

@@ -438,6 +438,7 @@ namespace RedactionManager.UI.CheckTable
         }
         public void Image2PDFEx(List<MemoryStream> mss, string output_file)
         {
+            SelfCheckTools.Image2PDFEx(mss, output_file);
         }
         public IntPtr BytesToIntptr(byte[] bytes)
         {
