@@ -395,7 +395,7 @@ namespace MeldaVel
         {
             CProjectInfo cd = new CProjectInfo();
             cd.BdbType = BdbProfessionType.e_Gallery_Plan;
-            cd.ProjectName = FormGalleryCollectHorizon.sProjectName;
+            cd.ProjectName = FormCollectGalleryPlan.sProjectName;
             m_mergeStr1 = JsonClass.ModelToString<CProjectInfo>(cd);
             m_totalData.Init();
             m_totalData.sProjectName = FormCollectGalleryPlan.sProjectName;
@@ -441,7 +441,7 @@ namespace MeldaVel
 
             CProjectInfo cd = new CProjectInfo();
             cd.BdbType = BdbProfessionType.e_River_Plan;
-            cd.ProjectName = FormGalleryCollectVertical.sProjectName;
+            cd.ProjectName = FormRiverNew.sProjectName;
 
             m_mergeStr1 = JsonClass.ModelToString<CProjectInfo>(cd);
 

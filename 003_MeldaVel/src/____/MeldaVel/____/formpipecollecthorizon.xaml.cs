@@ -2964,6 +2964,7 @@ namespace MeldaVel
                     {
                         //排水处理
                         FormPipeDrain acForm_drain = new FormPipeDrain();
+                        acForm_drain.m_vp = m_vp;
                         acForm_drain.dealDrainWater(db);
 
                         if (acForm_drain.listMainPipesInfo.Count > 0)

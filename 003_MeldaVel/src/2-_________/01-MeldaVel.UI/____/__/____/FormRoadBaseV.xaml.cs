@@ -351,7 +351,7 @@ namespace MeldaVel
             }
 
             OutputBdbManager.m_totalData = new TotalData();
-            OutputBdbManager.InitDataInfo_RoadRange();
+            OutputBdbManager.InitDataInfo_RoadRangeV();
             var totaldata = OutputBdbManager.m_totalData;
 
             OutputBdbManager.m_totalData.sProjectName = sProjectName;
