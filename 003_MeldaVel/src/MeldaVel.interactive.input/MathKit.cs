@@ -121,16 +121,16 @@ namespace MeldaVel.interactive.input
         #endregion
 
         #region 线的方向
-        // 水平线：起终点 y 相同
+        // 横向定界线（表格的左右边线）：起终点 x 相同，供 GetLeftRightRange 的水平射线求交
         public static bool IsLineHorizal(this XDBBoundLine line)
         {
-            return IsSameY(line);
+            return IsSameX(line);
         }
 
-        // 竖直线：起终点 x 相同
+        // 纵向定界线（表格的上下边线）：起终点 y 相同，供 GetUpDownRange 的竖直射线求交
         public static bool IsLine222Vertical(XDBBoundLine line)
         {
-            return IsSameX(line);
+            return IsSameY(line);
         }
 
         public static bool IsSameX(XDBBoundLine line)

@@ -486,7 +486,7 @@ namespace MeldaVel
             arc1.EndAngle = 0.7853981633974483;
             arc1.Radius = 20;
 
-            Arc arc2 = new Arc(new Point3d(50, 50, 0), 20, BaseTool.angle2degree(45), BaseTool.angle2degree(90));
+            Arc arc2 = new Arc(new Point3d(50, 50, 0), 20, BaseTool.dgree2Angle(45), BaseTool.dgree2Angle(90));
 
             Arc arc3 = new Arc(new Point3d(100, 100, 0),
                 new Vector3d(0, 0, 1), 20,

@@ -664,6 +664,7 @@ namespace MeldaVel
             m_totalData.listShengchan_BuildingInfo = new List<CNamesInfo>(FormShengchan.listShengchan_BuildingInfo.ToList());
             m_totalData.listShengchan_StructInfo = new List<CNamesInfo>(FormShengchan.listShengchan_StructInfo.ToList());
             m_totalData.listShengchan_PointInfo = new List<CPointInfo>(FormShengchan.listShengchan_PointInfo.ToList());
+            m_totalData.listShengchan_RedLineInfo = new List<CPointInfo>(FormShengchan.listShengchan_RedLineInfo.ToList());
         }
         public static void InitDataInfo_Changzhan()
         {

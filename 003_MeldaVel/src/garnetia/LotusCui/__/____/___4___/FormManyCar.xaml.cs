@@ -506,7 +506,7 @@ namespace MeldaVel
                 string strDanwei = CommonDeal.Collect_CellInfo(dblMinHeight, dblMaxHeight, listDanWei);
                 if (strDanwei.Contains("2") || strDanwei.Contains("m"))
                 {
-                    if (strZhibiao.Contains("面积"))
+                    if (text.TextString.Contains("面积"))
                         strDanwei = "m2";
                 }
                 if (strDanwei.Contains("%%%"))
