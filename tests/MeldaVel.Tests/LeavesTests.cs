@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using GeolibAdapter;
+using MeldaVel.AppConfig;
+using ReportManager.Model;
+using Xunit;
+
+namespace MeldaVel.Tests
+{
+    public class LeavesTests
+    {
+        static LeavesTests()
+        {
+            // LayerOperation opens "<dll dir>" + "AppConfig\\specialLayer.xml": on Linux that is one file name with a backslash in it.
+            string dir = Path.GetDirectoryName(typeof(LayerOperation).Assembly.Location);
+            File.Copy(Path.Combine(dir, "AppConfig", "specialLayer.xml"), Path.Combine(dir, "AppConfig\\specialLayer.xml"), true);
+        }
+
+        static Point3d P(double x, double y) => new Point3d(x, y, 0);
+
+        static Polyline Rect(double x0, double y0, double x1, double y1)
+        {
+            var pl = new Polyline();
+            pl.AddVertexAt(0, new Point2d(x0, y0), 0, 0, 0);
+            pl.AddVertexAt(1, new Point2d(x1, y0), 0, 0, 0);
+            pl.AddVertexAt(2, new Point2d(x1, y1), 0, 0, 0);
+            pl.AddVertexAt(3, new Point2d(x0, y1), 0, 0, 0);
+            return pl;
+        }
+
+        // CommonDeal is internal to MeldaVel (no InternalsVisibleTo): its static methods are called by name.
+        static object CommonDeal(string name, params object[] args) =>
+            typeof(LineGrouping).Assembly.GetType("MeldaVel.CommonDeal", true).GetMethod(name).Invoke(null, args);
+
+        // The windows' dealCommon: lines and polyline edges of the layout, as XDBBoundLines, grouped.
+        static List<List<XDBBoundLine>> GroupLayoutLines()
+        {
+            var lines = new List<XDBBoundLine>();
+            CommonDeal("TransLine2XDBBoundLine", CommonDeal("GetLineCommon", "*", "Model"), lines, null);
+            CommonDeal("TransPLine2XDBBoundLine", CommonDeal("GetPlines", false, "*", "Model", ""), lines, true, null);
+            return LineGrouping.GroupLines(lines);
+        }
+
+        [Fact]
+        public void Table_lines_group_with_their_leaves_and_the_title_finds_its_table()
+        {
+            var doc = Drawing.New();
+            AddEntity2ModelSpaceTool.Add(doc.Database,
+                Rect(0, 0, 100, 30), new Line(P(0, 15), P(100, 15)), new Line(P(50, 0), P(50, 30)),
+                new Line(P(100.3, 5), P(120, 5)),    // 0.3 from the border: a leaf of table A
+                new Line(P(100.7, 25), P(120, 25)),  // 0.7 away: alone
+                Rect(200, 0, 260, 20), new Line(P(200, 10), P(260, 10)),
+                new Line(P(400, 0), P(410, 0)), new Line(P(410, 0), P(410, 10)));
+
+            var groups = GroupLayoutLines();
+            Assert.Equal(new[] { 7, 1, 5, 2 }, groups.Select(g => g.Count));
+            LineGrouping.RemoveSmallGroups(ref groups, 3);
+            Assert.Equal(new[] { 7, 5 }, groups.Select(g => g.Count));
+
+            var a = LineGrouping.FindNearestGroup(P(30, 35), groups);
+            Assert.Same(groups[0], a);
+            var ay = LineGrouping.GetMinMaxFromGroup(a);
+            var ax = LineGrouping.GetMinMaxXFromGroup(a);
+            Assert.Equal((0.0, 30.0, 0.0, 120.0), (ay.First, ay.Second, ax.First, ax.Second));
+
+            var b = LineGrouping.FindNearestGroup(P(230, 25), groups);
+            Assert.Same(groups[1], b);
+            var bx = LineGrouping.GetMinMaxXFromGroup(b);
+            Assert.Equal((200.0, 260.0), (bx.First, bx.Second));
+        }
+
+        [Fact]
+        public void Without_lines_no_group_is_found()
+        {
+            var doc = Drawing.New();
+            AddEntity2ModelSpaceTool.Add(doc.Database, new DBText { Position = P(0, 0), TextString = "主要技术参数指标表" });
+            var groups = GroupLayoutLines();
+            Assert.Empty(groups);
+            Assert.Null(LineGrouping.FindNearestGroup(P(0, 0), groups));
+
+            // a line of no length is grouped alone, dropped as small, and is never nearest
+            var dot = new XDBBoundLine { startPoint = new XDBXYZ { x = 5, y = 5 }, endPoint = new XDBXYZ { x = 5, y = 5 } };
+            var dots = LineGrouping.GroupLines(new List<XDBBoundLine> { dot });
+            Assert.Single(Assert.Single(dots));
+            Assert.Null(LineGrouping.FindNearestGroup(P(5, 5), dots));
+            Assert.Empty(LineGrouping.RemoveSmallGroups(dots, 3));
+        }
+
+        [Fact]
+        public void Special_layers_come_from_the_shipped_xml()
+        {
+            var entities = AppConfigLayerTools.GetLayerEntitys();
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8 }, entities.Select(e => e.key));
+            Assert.Equal(("污水主管", "Continuous"), (entities[0].name, entities[0].LineType));
+            Assert.Equal(new[] { EntityTypeDefinitionModel.ExtendTypeEnum.RedLine }, entities[3].EntityEnumType);
+            Assert.Equal("1", entities[3].Color);
+
+            Assert.Equal("规划审查_用地红线", AppConfigLayerTools.GetLayerconfigname(LayerOperation.LayerdType.e_FactoryPline));
+            Assert.Equal("PUB_TEXT", AppConfigLayerTools.GetLayerConfigName(EntityTypeDefinitionModel.ExtendTypeEnum.PubEconomicIndicators));
+            Assert.Equal(LayerOperation.LayerdType.e_FactoryText, LayerOperation.getLayerdName("PUB_TEXT"));
+            Assert.Equal("污水主管标注", LayerOperation.getLayerdNameEx(2));
+            Assert.Equal(8, AppConfigLayerTools.GetLayerNames().Count);
+        }
+
+        [Fact]
+        public void An_unknown_layer_key_or_name_gives_nothing()
+        {
+            Assert.Equal("", AppConfigLayerTools.GetLayerconfigname(LayerOperation.LayerdType.e_ExitIdentifier));
+            Assert.Equal("", LayerOperation.getLayerdName(46));
+            Assert.Equal("", AppConfigLayerTools.GetLayerConfigName(EntityTypeDefinitionModel.ExtendTypeEnum.Balcony));
+            Assert.Equal(LayerOperation.LayerdType.none, LayerOperation.getLayerdName("无此图层"));
+        }
+
+        [Fact]
+        public void Texts_are_read_row_by_row_from_the_top_left()
+        {
+            var doc = Drawing.New();
+            DBText T(string s, double x, double y) => new DBText { TextString = s, Position = P(x, y), Height = 2.5 };
+            var texts = new List<DBText> { T("D", 30, 95), T("B", 20, 100), T("E", 10, 99), T("C", 5, 95.5), T("A", 0, 100.8) };
+            AddEntity2ModelSpaceTool.Add(doc.Database, texts.ToArray());
+
+            // a row takes texts within height x 0.5 = 1.25 of its top: E, 1.8 below A (0.8 below B), starts its own row
+            var sorted = new DBTextSorter().Sort(Drawing.ModelSpace<DBText>(doc.Database), 0.5);
+            Assert.Equal("ABECD", string.Concat(sorted.Select(t => t.TextString)));
+
+            Assert.Empty(new DBTextSorter().Sort(null));
+            Assert.Equal("A", Assert.Single(new DBTextSorter().Sort(new List<DBText> { texts[4] })).TextString);
+        }
+    }
+}

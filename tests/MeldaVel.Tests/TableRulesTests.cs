@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Xunit;
+
+namespace MeldaVel.Tests
+{
+    public class TableRulesTests
+    {
+        const string Main = "规划审查_设计污水干管", Leader = "规划审查_污水干管标注";
+
+        static string Row(CPipeInfo p) => string.Join("|", p.Num, p.PipeName, p.Professional, p.PipeTypeName, p.StartPos, p.EndPos, p.Length, p.Diameter);
+
+        // The start and end of sewer 污水一路: texts on the leader layer, each with a leader polyline to a pipe end.
+        static void StartEnd(Document doc)
+        {
+            Cad.Pline(doc, Leader, 0, 0, -10, 15);
+            Cad.Pline(doc, Leader, 100, 0, 110, 15);
+            Cad.Text(doc, Leader, -40, 15, "W0+000 污水一路设计起点");
+            Cad.Text(doc, Leader, 110, 15, "W0+100 污水一路设计终点");
+        }
+
+        [Fact]
+        public void dealDrainWater_collects_the_sewer_its_branch_and_its_distance_to_the_road()
+        {
+            var doc = Drawing.New();
+            Cad.Pline(doc, Main, 0, 0, 40, 0);
+            Cad.Pline(doc, Main, 40, 0, 100, 0);
+            // Size labels: a leader from each pipe to a "d= L=" text.
+            Cad.Pline(doc, Leader, 20, 0, 20, 10);
+            Cad.Pline(doc, Leader, 70, 0, 70, 10);
+            Cad.Text(doc, Leader, 21, 10, "d=300 L=40.0");
+            Cad.Text(doc, Leader, 71, 10, "d=400 L=60.0");
+            StartEnd(doc);
+            Cad.Pline(doc, "规划审查_设计污水支管", 60, 0, 60, -20);
+            Cad.Text(doc, "规划审查_污水支管标注", 61, -20, "d=200 L=20.0");
+            Cad.Add(doc, "规划审查_与道路中心线距离", new AlignedDimension(new Point3d(30, 0, 0), new Point3d(30, 12, 0), new Point3d(32, 6, 0), "", ObjectId.Null));
+
+            var drain = new FormPipeDrain();
+            drain.dealDrainWater(doc.Database);
+
+            Assert.Equal(new[]
+            {
+                "1|污水一路|污水管|干管|(0.0,0.0,0.0)|(40.0,0.0,0.0)|40.0|300",
+                "2|污水一路|污水管|干管|(40.0,0.0,0.0)|(100.0,0.0,0.0)|60.0|400",
+                "3|污水一路|污水管|支管|(61.0,-20.0,0.0)|(61.0,-20.0,0.0)|20.0|200",
+            }, drain.listMainPipesInfo.Select(Row));
+            Assert.Equal("0.000,0.000,40.000,0.000", drain.listMainPipesInfo[0].DisplayPos);
+            Assert.Equal(new[] { "1|污水一路||干管|||40.0|300", "2|污水一路||干管|||60.0|400", "3|污水一路||支管|||20.0|200" },
+                drain.listMainPipesInfo_Merge.Select(Row));
+            Assert.Equal(new[] { "1|污水一路|与道路中心线距离||||12.0|" }, drain.listDesignInfo.Select(Row));
+            string said = doc.Editor.Transcript.ToString();
+            Assert.Contains("通过图层【规划审查_雨水干管标注】没有搜集到相关干管信息。", said);
+            Assert.DoesNotContain(Leader, said);
+        }
+
+        [Fact]
+        public void dealDrainWater_reports_what_it_could_not_find()
+        {
+            var doc = Drawing.New();
+            var drain = new FormPipeDrain();
+            drain.dealDrainWater(doc.Database);
+            Assert.Contains("通过图层【规划审查_污水干管标注】没有搜集到相关干管信息。", doc.Editor.Transcript.ToString());
+            Assert.Contains("通过图层【规划审查_雨水干管标注】没有搜集到相关干管信息。", doc.Editor.Transcript.ToString());
+            Assert.Empty(drain.listMainPipesInfo);
+            Assert.Empty(drain.listMainPipesInfo_Merge);
+        }
+
+        static Table Table(Document doc, string layer, int rows)
+        {
+            var t = new Table { Position = new Point3d(0, 50, 0) };
+            t.SetSize(rows, 2);
+            for (int r = 0; r < rows; r++) t.Cells[r, 0].TextString = "项目" + r;
+            if (rows > 3) t.Cells[3, 1].TextString = "深规许字2024-001";
+            return Cad.Add(doc, layer, t);
+        }
+
+        [Fact]
+        public void ReadFactoryTable_reads_the_permit_table_on_layer_XK()
+        {
+            var doc = Drawing.New();
+            Table(doc, "XK", 4);
+            ReadFactoryTable.GetTableInfo();
+            Assert.Contains("搜集信息完毕：", doc.Editor.Transcript.ToString());
+
+            // No table on XK: nothing read, nothing said.
+            doc = Drawing.New();
+            Table(doc, "0", 4);
+            ReadFactoryTable.GetTableInfo();
+            Assert.DoesNotContain("搜集信息完毕", doc.Editor.Transcript.ToString());
+
+            // The permit number is read from row 3: a table of three rows cannot be read.
+            doc = Drawing.New();
+            Table(doc, "XK", 3);
+            Assert.ThrowsAny<Exception>(() => ReadFactoryTable.GetTableInfo());
+            Assert.DoesNotContain("搜集信息完毕", doc.Editor.Transcript.ToString());
+        }
+
+        [Fact]
+        public void CreateTable_draws_the_pipe_table_at_the_picked_point()
+        {
+            var doc = Drawing.New();
+            var pipes = new List<CPipeInfo>
+            {
+                new CPipeInfo { PipeName = "污水一路", PipeTypeName = "干管", Diameter = "300", Length = "40.0" },
+                new CPipeInfo { PipeName = "污水一路", PipeTypeName = "支管", Diameter = "200", Length = "20.0" },
+            };
+            doc.Editor.Answers.Enqueue("10,20");
+
+            // Linux: Marshal.GetTypeFromCLSID gives null for the COM colour, so Activator.CreateInstance throws after all texts are set.
+            Assert.Throws<ArgumentNullException>(() => CreateTable.Create(pipes));
+
+            Table t = Assert.Single(Drawing.ModelSpace<Table>(doc.Database));
+            Assert.Equal(new Point3d(10, 20, 0), t.Position);
+            Assert.Equal(new[] { 6.0, 6.0, 6.0, 6.0 }, t.Rows.Select(r => r.Height));
+            Assert.Equal(new[] { 49.0, 17.0, 25.0, 19.0 }, t.Columns.Select(c => c.Width));
+            string[] Cells(int r) => Enumerable.Range(0, 4).Select(c => t.Cells[r, c].TextString).ToArray();
+            Assert.Equal(new[] { "主要经济技术指标表", "", "", "" }, Cells(0));
+            Assert.Equal(new[] { "管线类型", "等级", "管线规格", "长度(m)" }, Cells(1));
+            Assert.Equal(new[] { "污水一路", "干管", "300", "40.0" }, Cells(2));
+            Assert.Equal(new[] { "污水一路", "支管", "200", "20.0" }, Cells(3));
+
+            // Point prompt cancelled: the table goes to the origin.
+            doc = Drawing.New();
+            doc.Editor.Answers.Enqueue("");
+            Assert.Throws<ArgumentNullException>(() => CreateTable.Create(new List<CPipeInfo>()));
+            t = Assert.Single(Drawing.ModelSpace<Table>(doc.Database));
+            Assert.Equal(Point3d.Origin, t.Position);
+            Assert.Equal(2, t.NumRows);
+        }
+    }
+}
