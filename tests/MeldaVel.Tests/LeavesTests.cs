@@ -21,26 +21,12 @@ namespace MeldaVel.Tests
 
         static Point3d P(double x, double y) => new Point3d(x, y, 0);
 
-        static Polyline Rect(double x0, double y0, double x1, double y1)
-        {
-            var pl = new Polyline();
-            pl.AddVertexAt(0, new Point2d(x0, y0), 0, 0, 0);
-            pl.AddVertexAt(1, new Point2d(x1, y0), 0, 0, 0);
-            pl.AddVertexAt(2, new Point2d(x1, y1), 0, 0, 0);
-            pl.AddVertexAt(3, new Point2d(x0, y1), 0, 0, 0);
-            return pl;
-        }
-
-        // CommonDeal is internal to MeldaVel (no InternalsVisibleTo): its static methods are called by name.
-        static object CommonDeal(string name, params object[] args) =>
-            typeof(LineGrouping).Assembly.GetType("MeldaVel.CommonDeal", true).GetMethod(name).Invoke(null, args);
-
         // The windows' dealCommon: lines and polyline edges of the layout, as XDBBoundLines, grouped.
         static List<List<XDBBoundLine>> GroupLayoutLines()
         {
             var lines = new List<XDBBoundLine>();
-            CommonDeal("TransLine2XDBBoundLine", CommonDeal("GetLineCommon", "*", "Model"), lines, null);
-            CommonDeal("TransPLine2XDBBoundLine", CommonDeal("GetPlines", false, "*", "Model", ""), lines, true, null);
+            CommonDeal.TransLine2XDBBoundLine(CommonDeal.GetLineCommon("*", "Model"), lines, null);
+            CommonDeal.TransPLine2XDBBoundLine(CommonDeal.GetPlines(false, "*", "Model", ""), lines, true, null);
             return LineGrouping.GroupLines(lines);
         }
 
@@ -48,12 +34,15 @@ namespace MeldaVel.Tests
         public void Table_lines_group_with_their_leaves_and_the_title_finds_its_table()
         {
             var doc = Drawing.New();
-            AddEntity2ModelSpaceTool.Add(doc.Database,
-                Rect(0, 0, 100, 30), new Line(P(0, 15), P(100, 15)), new Line(P(50, 0), P(50, 30)),
-                new Line(P(100.3, 5), P(120, 5)),    // 0.3 from the border: a leaf of table A
-                new Line(P(100.7, 25), P(120, 25)),  // 0.7 away: alone
-                Rect(200, 0, 260, 20), new Line(P(200, 10), P(260, 10)),
-                new Line(P(400, 0), P(410, 0)), new Line(P(410, 0), P(410, 10)));
+            Drawing.Pline(doc, "0", 0, 0, 100, 0, 100, 30, 0, 30);
+            Drawing.Line(doc, "0", 0, 15, 100, 15);
+            Drawing.Line(doc, "0", 50, 0, 50, 30);
+            Drawing.Line(doc, "0", 100.3, 5, 120, 5);   // 0.3 from the border: a leaf of table A
+            Drawing.Line(doc, "0", 100.7, 25, 120, 25); // 0.7 away: alone
+            Drawing.Pline(doc, "0", 200, 0, 260, 0, 260, 20, 200, 20);
+            Drawing.Line(doc, "0", 200, 10, 260, 10);
+            Drawing.Line(doc, "0", 400, 0, 410, 0);
+            Drawing.Line(doc, "0", 410, 0, 410, 10);
 
             var groups = GroupLayoutLines();
             Assert.Equal(new[] { 7, 1, 5, 2 }, groups.Select(g => g.Count));
@@ -76,7 +65,7 @@ namespace MeldaVel.Tests
         public void Without_lines_no_group_is_found()
         {
             var doc = Drawing.New();
-            AddEntity2ModelSpaceTool.Add(doc.Database, new DBText { Position = P(0, 0), TextString = "主要技术参数指标表" });
+            Drawing.Add(doc, "0", new DBText { Position = P(0, 0), TextString = "主要技术参数指标表" });
             var groups = GroupLayoutLines();
             Assert.Empty(groups);
             Assert.Null(LineGrouping.FindNearestGroup(P(0, 0), groups));
@@ -120,7 +109,7 @@ namespace MeldaVel.Tests
             var doc = Drawing.New();
             DBText T(string s, double x, double y) => new DBText { TextString = s, Position = P(x, y), Height = 2.5 };
             var texts = new List<DBText> { T("D", 30, 95), T("B", 20, 100), T("E", 10, 99), T("C", 5, 95.5), T("A", 0, 100.8) };
-            AddEntity2ModelSpaceTool.Add(doc.Database, texts.ToArray());
+            texts.ForEach(t => Drawing.Add(doc, "0", t));
 
             // a row takes texts within height x 0.5 = 1.25 of its top: E, 1.8 below A (0.8 below B), starts its own row
             var sorted = new DBTextSorter().Sort(Drawing.ModelSpace<DBText>(doc.Database), 0.5);

@@ -18,22 +18,10 @@ namespace MeldaVel.Tests
         }
 
         // Layers 管线 and 道路 with one line each: (0,0)-(10,0) and (20,0)-(30,0).
-        static void AddTwoLayerLines(Database db)
+        static void AddTwoLayerLines(Document doc)
         {
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite);
-                foreach (string name in new[] { "管线", "道路" })
-                {
-                    var ltr = new LayerTableRecord { Name = name };
-                    lt.Add(ltr);
-                    tr.AddNewlyCreatedDBObject(ltr, true);
-                }
-                tr.Commit();
-            }
-            AddEntity2ModelSpaceTool.Add(db,
-                new Line(new Point3d(0, 0, 0), new Point3d(10, 0, 0)) { Layer = "管线" },
-                new Line(new Point3d(20, 0, 0), new Point3d(30, 0, 0)) { Layer = "道路" });
+            Drawing.Line(doc, "管线", 0, 0, 10, 0);
+            Drawing.Line(doc, "道路", 20, 0, 30, 0);
         }
 
         static LayerTableRecord Layer(Database db, string name)
@@ -72,7 +60,7 @@ namespace MeldaVel.Tests
         public void Hhll_turns_off_the_layer_of_each_pick_until_a_pick_is_cancelled()
         {
             var doc = NewDrawing();
-            AddTwoLayerLines(doc.Database);
+            AddTwoLayerLines(doc);
             foreach (string answer in new[] { "5,0", "", "25,0" })
                 doc.Editor.Answers.Enqueue(answer);
 
@@ -87,7 +75,7 @@ namespace MeldaVel.Tests
         public void Setclayer_makes_the_picked_entitys_layer_current()
         {
             var doc = NewDrawing();
-            AddTwoLayerLines(doc.Database);
+            AddTwoLayerLines(doc);
             doc.Editor.Answers.Enqueue("25,0");
             doc.Editor.Answers.Enqueue("");
 

@@ -17,27 +17,27 @@ namespace MeldaVel.Tests
         // The start and end of sewer 污水一路: texts on the leader layer, each with a leader polyline to a pipe end.
         static void StartEnd(Document doc)
         {
-            Cad.Pline(doc, Leader, 0, 0, -10, 15);
-            Cad.Pline(doc, Leader, 100, 0, 110, 15);
-            Cad.Text(doc, Leader, -40, 15, "W0+000 污水一路设计起点");
-            Cad.Text(doc, Leader, 110, 15, "W0+100 污水一路设计终点");
+            Drawing.Pline(doc, Leader, 0, 0, -10, 15);
+            Drawing.Pline(doc, Leader, 100, 0, 110, 15);
+            Drawing.Text(doc, Leader, -40, 15, "W0+000 污水一路设计起点");
+            Drawing.Text(doc, Leader, 110, 15, "W0+100 污水一路设计终点");
         }
 
         [Fact]
         public void dealDrainWater_collects_the_sewer_its_branch_and_its_distance_to_the_road()
         {
             var doc = Drawing.New();
-            Cad.Pline(doc, Main, 0, 0, 40, 0);
-            Cad.Pline(doc, Main, 40, 0, 100, 0);
+            Drawing.Pline(doc, Main, 0, 0, 40, 0);
+            Drawing.Pline(doc, Main, 40, 0, 100, 0);
             // Size labels: a leader from each pipe to a "d= L=" text.
-            Cad.Pline(doc, Leader, 20, 0, 20, 10);
-            Cad.Pline(doc, Leader, 70, 0, 70, 10);
-            Cad.Text(doc, Leader, 21, 10, "d=300 L=40.0");
-            Cad.Text(doc, Leader, 71, 10, "d=400 L=60.0");
+            Drawing.Pline(doc, Leader, 20, 0, 20, 10);
+            Drawing.Pline(doc, Leader, 70, 0, 70, 10);
+            Drawing.Text(doc, Leader, 21, 10, "d=300 L=40.0");
+            Drawing.Text(doc, Leader, 71, 10, "d=400 L=60.0");
             StartEnd(doc);
-            Cad.Pline(doc, "规划审查_设计污水支管", 60, 0, 60, -20);
-            Cad.Text(doc, "规划审查_污水支管标注", 61, -20, "d=200 L=20.0");
-            Cad.Add(doc, "规划审查_与道路中心线距离", new AlignedDimension(new Point3d(30, 0, 0), new Point3d(30, 12, 0), new Point3d(32, 6, 0), "", ObjectId.Null));
+            Drawing.Pline(doc, "规划审查_设计污水支管", 60, 0, 60, -20);
+            Drawing.Text(doc, "规划审查_污水支管标注", 61, -20, "d=200 L=20.0");
+            Drawing.Add(doc, "规划审查_与道路中心线距离", new AlignedDimension(new Point3d(30, 0, 0), new Point3d(30, 12, 0), new Point3d(32, 6, 0), "", ObjectId.Null));
 
             var drain = new FormPipeDrain();
             drain.dealDrainWater(doc.Database);
@@ -75,7 +75,7 @@ namespace MeldaVel.Tests
             t.SetSize(rows, 2);
             for (int r = 0; r < rows; r++) t.Cells[r, 0].TextString = "项目" + r;
             if (rows > 3) t.Cells[3, 1].TextString = "深规许字2024-001";
-            return Cad.Add(doc, layer, t);
+            return Drawing.Add(doc, layer, t);
         }
 
         [Fact]
