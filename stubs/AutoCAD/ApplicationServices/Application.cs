@@ -72,8 +72,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static object GetSystemVariable(string name) => Core.Application.GetSystemVariable(name);
 
-        public static void SetSystemVariable(string name, object value) => Core.Application.SetSystemVariable(name, value);
-
         // WPF windows cannot be shown on Linux: Show() throws there, as expected.
         public static void ShowModelessWindow(System.Windows.Window formToShow) => formToShow.Show();
     }
@@ -88,8 +86,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
             active = AddDocument();
         }
 
-        public int Count => documents.Count;
-
         public Document MdiActiveDocument
         {
             get => active;
@@ -101,8 +97,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         }
 
         public Document CurrentDocument => active;
-
-        public bool IsApplicationContext => false;
 
         internal Document AddDocument()
         {

@@ -19,12 +19,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId BlockTableRecord { get; set; }
         public double Rotation { get; set; }
         public Scale3d ScaleFactors { get; set; } = new Scale3d(1);
-        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public AttributeCollection AttributeCollection { get; private set; }
 
         public virtual string Name => BlockTableRecord.IsNull ? "" : ((BlockTableRecord)BlockTableRecord.GetObject(OpenMode.ForRead)).Name;
 
-        // Block coordinates to world: scale, rotate in the plane of the normal, move the block origin to Position.
+        // Block coordinates to world: scale, rotate about Z, move the block origin to Position.
         public Matrix3d BlockTransform
         {
             get
@@ -33,7 +32,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 Scale3d s = ScaleFactors;
                 var scaling = new Matrix3d(new double[] { s.X, 0, 0, 0, 0, s.Y, 0, 0, 0, 0, s.Z, 0, 0, 0, 0, 1 });
                 return Matrix3d.Displacement(Position - Point3d.Origin)
-                    * Matrix3d.PlaneToWorld(Normal)
                     * Matrix3d.Rotation(Rotation, Vector3d.ZAxis, Point3d.Origin)
                     * scaling
                     * Matrix3d.Displacement(Point3d.Origin - origin);
@@ -118,8 +116,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public int Count => references.Count;
 
-        public ObjectId this[int index] => references[index].ObjectId;
-
         public ObjectId AppendAttribute(AttributeReference attributeReference)
         {
             references.Add(attributeReference);
@@ -137,9 +133,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         FormatOptionNone = 0,
         ForEditing = 1,
-        ForExpression = 2,
-        UseMaximumPrecision = 4,
-        IgnoreMtextFormat = 8,
     }
 
     // A table: rows of cells below and to the right of Position (its top-left corner).
@@ -233,7 +226,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             this.rows = rows;
         }
 
-        public int Count => rows.Count;
         public Row this[int index] => rows[index];
         public IEnumerator<Row> GetEnumerator() => rows.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => rows.GetEnumerator();
@@ -248,7 +240,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             this.columns = columns;
         }
 
-        public int Count => columns.Count;
         public Column this[int index] => columns[index];
         public IEnumerator<Column> GetEnumerator() => columns.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => columns.GetEnumerator();
@@ -285,8 +276,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 Contents[0].TextString = value;
             }
         }
-
-        public string GetTextString(FormatOption nOption) => Contents.Count == 0 ? "" : Contents[0].GetTextString(nOption);
 
         internal Cell Copy()
         {

@@ -115,8 +115,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal virtual bool IsClosedCurve => false;
 
-        public bool Closed => IsClosedCurve;
-
         public virtual Point3d StartPoint
         {
             get
@@ -282,8 +280,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Line : Curve
     {
-        public Line() { }
-
         public Line(Point3d pointer1, Point3d pointer2)
         {
             StartPoint = pointer1;
@@ -294,10 +290,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public override Point3d StartPoint { get => start; set => start = value; }
         public override Point3d EndPoint { get => end; set => end = value; }
-        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public double Length => start.DistanceTo(end);
-        public Vector3d Delta => end - start;
-        public double Angle => AngleInPlane(end - start, Normal);
 
         internal override List<PathSeg> Path() => new List<PathSeg> { PathSeg.Line(start, end) };
 
@@ -321,8 +314,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Circle : Curve
     {
-        public Circle() { }
-
         public Circle(Point3d center, Vector3d normal, double radius)
         {
             Center = center;
@@ -333,8 +324,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Center { get; set; }
         public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         public double Radius { get; set; }
-        public double Diameter => 2 * Radius;
-        public double Circumference => 2 * Math.PI * Radius;
         public override double Area => Math.PI * Radius * Radius;
         internal override bool IsClosedCurve => true;
 
@@ -393,8 +382,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public double Length => Radius * TotalAngle;
-
         internal override List<PathSeg> Path()
         {
             PlaneAxes(Normal, out Vector3d x, out Vector3d y);
@@ -431,18 +418,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Ellipse : Curve
     {
         const int Steps = 360;
-
-        public Ellipse() { }
-
-        public Ellipse(Point3d center, Vector3d unitNormal, Vector3d majorAxis, double radiusRatio, double startAngle, double endAngle)
-        {
-            Center = center;
-            Normal = unitNormal;
-            MajorAxis = majorAxis;
-            RadiusRatio = radiusRatio;
-            StartAngle = startAngle;
-            EndAngle = endAngle;
-        }
 
         public Point3d Center { get; set; }
         public Vector3d Normal { get; set; } = Vector3d.ZAxis;

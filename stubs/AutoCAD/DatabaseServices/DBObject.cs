@@ -1,5 +1,4 @@
 // Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.DatabaseServices, .GraphicsInterface): the database object and entity bases.
-using System;
 using System.Threading;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -35,24 +34,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Handle Handle { get; internal set; }
         public ObjectId ObjectId => Database == null ? ObjectId.Null : new ObjectId(this);
         public override ObjectId Id => ObjectId;
-        public ObjectId OwnerId => Owner == null ? ObjectId.Null : Owner.ObjectId;
         public bool IsErased { get; private set; }
-        public bool IsNewObject => Database == null;
-        public bool IsWriteEnabled => true;
-        public bool IsReadEnabled => true;
 
         // As in AutoCAD this is true only while the object is being closed, so it always reads false here.
         public bool IsReallyClosing => false;
 
-        public void UpgradeOpen() { }
-        public void DowngradeOpen() { }
-
-        public void Erase() => Erase(true);
-
-        public void Erase(bool erasing)
-        {
-            IsErased = erasing;
-        }
+        public void Erase() => IsErased = true;
 
         // A copy that belongs to no database.
         public override object Clone()
@@ -88,29 +75,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public ObjectId LayerId
-        {
-            get => Database == null ? ObjectId.Null : Database.LayerTable[Layer];
-            set => Layer = ((LayerTableRecord)value.GetObject(OpenMode.ForRead)).Name;
-        }
-
         public string Linetype { get; set; } = "ByLayer";
         public int ColorIndex { get; set; } = 256;
         public bool Visible { get; set; } = true;
         public string BlockName => (Owner as BlockTableRecord)?.Name ?? "";
-        public ObjectId BlockId => OwnerId;
 
         // The layer an entity gets when it joins a database without one: the current layer.
         internal void SetDefaultLayer(Database db)
         {
             if (layer == null) layer = ((LayerTableRecord)db.Clayer.GetObject(OpenMode.ForRead)).Name;
             db.EnsureLayer(layer);
-        }
-
-        public void SetDatabaseDefaults()
-        {
-            Database db = Database ?? HostApplicationServices.WorkingDatabase;
-            layer = ((LayerTableRecord)db.Clayer.GetObject(OpenMode.ForRead)).Name;
         }
 
         public Extents3d GeometricExtents
@@ -130,13 +104,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual void TransformBy(Matrix3d transform)
         {
             throw new Runtime.Exception(ErrorStatus.NotApplicable);
-        }
-
-        public virtual Entity GetTransformedCopy(Matrix3d transform)
-        {
-            var copy = (Entity)Clone();
-            copy.TransformBy(transform);
-            return copy;
         }
 
         public virtual void GetStretchPoints(Point3dCollection stretchPoints) { }

@@ -11,14 +11,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum DwgVersion
     {
-        AC1014 = 23,
-        AC1015 = 25,
         AC1800 = 27,
-        AC1021 = 29,
-        AC1024 = 31,
-        AC1027 = 33,
-        AC1032 = 36,
-        Current = 36,
         Newest = 36,
     }
 
@@ -56,7 +49,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var layout = new Layout { LayoutName = name, TabOrder = Layouts.Count, BlockTableRecordId = space.ObjectId };
             Layouts.Add(layout);
             Register(layout, null);
-            space.LayoutId = layout.ObjectId;
         }
 
         public TransactionManager TransactionManager { get; }
@@ -66,8 +58,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         // True while the model tab is current.
         public bool TileMode => string.Equals(CurrentLayoutName, "Model", StringComparison.OrdinalIgnoreCase);
-
-        public ObjectId CurrentSpaceId => CurrentSpace.ObjectId;
 
         public Point3d Extmin => SpaceExtents(ModelSpace, true);
         public Point3d Extmax => SpaceExtents(ModelSpace, false);
@@ -226,7 +216,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public Transaction TopTransaction => Active.Count == 0 ? null : Active[Active.Count - 1];
-        public int NumberOfActiveTransactions => Active.Count;
     }
 
     // Objects opened through a transaction stay valid after it ends. Ending it without Commit (Abort, or Dispose
@@ -245,8 +234,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DBObject GetObject(ObjectId id, OpenMode mode) => id.GetObject(mode, false);
 
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => id.GetObject(mode, openErased);
-
-        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer) => id.GetObject(mode, openErased);
 
         public void AddNewlyCreatedDBObject(DBObject obj, bool add)
         {

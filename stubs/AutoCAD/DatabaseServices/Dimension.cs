@@ -1,5 +1,4 @@
 // Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.DatabaseServices): dimensions (DIMENSION) and paper-space viewports (VIEWPORT).
-using System;
 using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
@@ -10,8 +9,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         // Override text; empty means the measurement is shown.
         public string DimensionText { get; set; } = "";
-        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
-        public ObjectId DimensionStyle { get; set; }
         public abstract double Measurement { get; }
 
         public Point3d TextPosition
@@ -25,15 +22,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class AlignedDimension : Dimension
     {
-        public AlignedDimension() { }
-
         public AlignedDimension(Point3d xLine1Point, Point3d xLine2Point, Point3d dimLinePoint, string dimensionText, ObjectId dimensionStyle)
         {
             XLine1Point = xLine1Point;
             XLine2Point = xLine2Point;
             DimLinePoint = dimLinePoint;
             DimensionText = dimensionText ?? "";
-            DimensionStyle = dimensionStyle;
         }
 
         public Point3d XLine1Point { get; set; }
@@ -51,7 +45,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 a = b = DimLinePoint;
                 return;
             }
-            Vector3d n = Normal.CrossProduct(d).GetNormal();
+            Vector3d n = Vector3d.ZAxis.CrossProduct(d).GetNormal();
             double off = (DimLinePoint - XLine1Point).DotProduct(n);
             a = XLine1Point + n * off;
             b = XLine2Point + n * off;
@@ -92,8 +86,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     // A window in paper space showing model space: the view centre, target, direction, twist and height set the scale.
     public class Viewport : Entity
     {
-        public Viewport() { }
-
         public Point3d CenterPoint { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
@@ -102,8 +94,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
         public double TwistAngle { get; set; }
         public double ViewHeight { get; set; } = 1;
-        public bool On { get; set; } = true;
-        public bool Locked { get; set; }
 
         // Paper units per model unit.
         public double CustomScale

@@ -1,5 +1,4 @@
 // Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.DatabaseServices): layouts and the layout manager (plot members: Plotting/).
-using System;
 using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.DatabaseServices
@@ -38,8 +37,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 database.CurrentLayoutName = layout.LayoutName;
             }
         }
-
-        public bool LayoutExists(string name) => database.FindLayout(name) != null;
 
         public ObjectId GetLayoutId(string name)
         {

@@ -11,7 +11,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         ForRead = 0,
         ForWrite = 1,
-        ForNotify = 2,
     }
 
     // Refers to one object of a database; the object can be opened at any time, with or without a transaction.
@@ -27,11 +26,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static ObjectId Null => default;
 
         public bool IsNull => obj == null;
-        public bool IsValid => obj != null;
         public bool IsErased => obj != null && obj.IsErased;
-        public Database Database => obj?.Database;
         public RXClass ObjectClass => obj?.GetRXClass();
-        public Handle Handle => obj == null ? default : obj.Handle;
         public long OldIdPtr => obj == null ? 0 : obj.Serial;
 
         public DBObject GetObject(OpenMode mode) => GetObject(mode, false);
@@ -45,8 +41,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public static bool operator ==(ObjectId a, ObjectId b) => ReferenceEquals(a.obj, b.obj);
         public static bool operator !=(ObjectId a, ObjectId b) => !ReferenceEquals(a.obj, b.obj);
-        public static bool operator <(ObjectId a, ObjectId b) => a.OldIdPtr < b.OldIdPtr;
-        public static bool operator >(ObjectId a, ObjectId b) => a.OldIdPtr > b.OldIdPtr;
         public override bool Equals(object o) => o is ObjectId id && id == this;
         public override int GetHashCode() => obj == null ? 0 : obj.Serial.GetHashCode();
         public int CompareTo(ObjectId other) => OldIdPtr.CompareTo(other.OldIdPtr);
@@ -74,8 +68,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public sealed class ObjectIdCollection : DisposableWrapper, IList<ObjectId>, IList
     {
         readonly List<ObjectId> ids = new List<ObjectId>();
-
-        public ObjectIdCollection() { }
 
         public ObjectIdCollection(ObjectId[] ids)
         {
@@ -116,12 +108,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         readonly List<DBObject> objects = new List<DBObject>();
 
         public int Count => objects.Count;
-        public DBObject this[int index] { get => objects[index]; set => objects[index] = value; }
         public int Add(DBObject value) { objects.Add(value); return objects.Count - 1; }
-        public bool Contains(DBObject value) => objects.Contains(value);
-        public int IndexOf(DBObject value) => objects.IndexOf(value);
-        public void Insert(int index, DBObject value) => objects.Insert(index, value);
-        public void Remove(DBObject value) => objects.Remove(value);
         public void RemoveAt(int index) => objects.RemoveAt(index);
         public void Clear() => objects.Clear();
         public IEnumerator GetEnumerator() => objects.GetEnumerator();

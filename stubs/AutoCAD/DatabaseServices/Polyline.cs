@@ -15,14 +15,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         Empty = 4,
     }
 
-    public enum Poly2dType
-    {
-        SimplePoly = 0,
-        FitCurvePoly = 1,
-        QuadSplinePoly = 2,
-        CubicSplinePoly = 3,
-    }
-
     // Vertex of a polyline in the coordinates of its plane.
     internal struct PolyVertex
     {
@@ -127,36 +119,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Polyline() { }
 
-        public Polyline(int vertices)
-        {
-            this.vertices = new List<PolyVertex>(vertices);
-        }
-
         public int NumberOfVertices => vertices.Count;
-        public new bool Closed { get; set; }
+        public bool Closed { get; set; }
         internal override bool IsClosedCurve => Closed;
-        public double Elevation { get => elevation; set => elevation = value; }
-        public Vector3d Normal { get => normal; set => normal = value.GetNormal(); }
         public double Length => PathLength;
-
-        public bool HasBulges => vertices.Exists(v => v.Bulge != 0);
 
         public void AddVertexAt(int index, Point2d pt, double bulge, double startWidth, double endWidth)
         {
             vertices.Insert(index, new PolyVertex { X = pt.X, Y = pt.Y, Bulge = bulge, StartWidth = startWidth, EndWidth = endWidth });
         }
 
-        public void RemoveVertexAt(int index) => vertices.RemoveAt(index);
-
         public Point2d GetPoint2dAt(int index) => new Point2d(vertices[index].X, vertices[index].Y);
 
         public Point3d GetPoint3dAt(int index) => PolyGeometry.ToWorld(vertices[index].X, vertices[index].Y, elevation, normal);
 
         public double GetBulgeAt(int index) => vertices[index].Bulge;
-
-        public double GetStartWidthAt(int index) => vertices[index].StartWidth;
-
-        public double GetEndWidthAt(int index) => vertices[index].EndWidth;
 
         public SegmentType GetSegmentType(int index) => PolyGeometry.TypeOf(vertices, Closed, index);
 
@@ -205,59 +182,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    // POLYLINE in its 2D form: vertices at one elevation in the plane of the normal.
+    // POLYLINE in its 2D form. Nothing here makes one with vertices (the DXF reader reads LWPOLYLINE), so its path is empty.
     public class Polyline2d : Curve
     {
-        List<PolyVertex> vertices = new List<PolyVertex>();
-        double elevation;
-        Vector3d normal = Vector3d.ZAxis;
-        bool closed;
-
-        public Polyline2d() { }
-
-        // Bulges may be null (all straight); AutoCAD takes a DoubleCollection there.
-        public Polyline2d(Poly2dType type, Point3dCollection vertices, double elevation, bool closed, double startWidth, double endWidth, IList<double> bulges)
-        {
-            PolyType = type;
-            this.elevation = elevation;
-            this.closed = closed;
-            for (int i = 0; i < vertices.Count; i++)
-                this.vertices.Add(new PolyVertex { X = vertices[i].X, Y = vertices[i].Y, Bulge = bulges == null ? 0 : bulges[i], StartWidth = startWidth, EndWidth = endWidth });
-        }
-
-        public Poly2dType PolyType { get; set; }
-        public new bool Closed { get => closed; set => closed = value; }
-        internal override bool IsClosedCurve => closed;
-        public double Elevation { get => elevation; set => elevation = value; }
-        public Vector3d Normal { get => normal; set => normal = value.GetNormal(); }
-        public double Length => PathLength;
-
-        internal override List<PathSeg> Path() => PolyGeometry.Path(vertices, closed, elevation, normal);
-
-        public override Point3d StartPoint => vertices.Count == 0 ? Point3d.Origin : PolyGeometry.ToWorld(vertices[0].X, vertices[0].Y, elevation, normal);
-
-        public override Point3d EndPoint
-        {
-            get
-            {
-                if (vertices.Count == 0) return Point3d.Origin;
-                PolyVertex v = closed ? vertices[0] : vertices[vertices.Count - 1];
-                return PolyGeometry.ToWorld(v.X, v.Y, elevation, normal);
-            }
-        }
-
-        public override void ReverseCurve() => PolyGeometry.Reverse(vertices);
-
-        public override void TransformBy(Matrix3d transform) => PolyGeometry.TransformBy(vertices, ref elevation, ref normal, transform);
-
-        public override void GetStretchPoints(Point3dCollection stretchPoints)
-        {
-            foreach (PolyVertex v in vertices) stretchPoints.Add(PolyGeometry.ToWorld(v.X, v.Y, elevation, normal));
-        }
-
-        internal override void CopyOwnData()
-        {
-            vertices = new List<PolyVertex>(vertices);
-        }
+        internal override List<PathSeg> Path() => new List<PathSeg>();
     }
 }

@@ -20,8 +20,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool Has(string key) => Find(key) != null;
 
-        public bool Has(ObjectId id) => !id.IsNull && Records.Exists(r => r.ObjectId == id && !r.IsErased);
-
         public ObjectId this[string key]
         {
             get
@@ -91,8 +89,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal readonly List<Entity> Entities = new List<Entity>();
 
         public Point3d Origin { get; set; }
-        public ObjectId LayoutId { get; internal set; }
-        public bool IsLayout => !LayoutId.IsNull;
 
         public ObjectId AppendEntity(Entity entity)
         {

@@ -7,70 +7,17 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum TextHorizontalMode
-    {
-        TextLeft = 0,
-        TextCenter = 1,
-        TextRight = 2,
-        TextAlign = 3,
-        TextMid = 4,
-        TextFit = 5,
-    }
-
-    public enum TextVerticalMode
-    {
-        TextBase = 0,
-        TextBottom = 1,
-        TextVerticalMid = 2,
-        TextTop = 3,
-    }
-
-    public enum AttachmentPoint
-    {
-        TopLeft = 1,
-        TopCenter = 2,
-        TopRight = 3,
-        MiddleLeft = 4,
-        MiddleCenter = 5,
-        MiddleRight = 6,
-        BottomLeft = 7,
-        BottomCenter = 8,
-        BottomRight = 9,
-    }
-
     public class DBText : Entity
     {
-        Point3d position;
-
         public DBText() { }
 
         public string TextString { get; set; } = "";
         public double Height { get; set; } = 2.5;
         public double WidthFactor { get; set; } = 1;
         public double Rotation { get; set; }
-        public double Oblique { get; set; }
-        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
-        public TextHorizontalMode HorizontalMode { get; set; }
-        public TextVerticalMode VerticalMode { get; set; }
-        public Point3d AlignmentPoint { get; set; }
-        public bool IsDefaultAlignment => HorizontalMode == TextHorizontalMode.TextLeft && VerticalMode == TextVerticalMode.TextBase;
 
-        // Left end of the baseline. For other justifications (except Align and Fit) it follows from AlignmentPoint, as AutoCAD computes it.
-        public Point3d Position
-        {
-            get
-            {
-                if (IsDefaultAlignment || HorizontalMode == TextHorizontalMode.TextAlign || HorizontalMode == TextHorizontalMode.TextFit)
-                    return position;
-                double w = TextWidth, h = Height;
-                double dx = HorizontalMode == TextHorizontalMode.TextRight ? -w : HorizontalMode == TextHorizontalMode.TextLeft ? 0 : -w / 2;
-                double dy = HorizontalMode == TextHorizontalMode.TextMid ? -h / 2
-                    : VerticalMode == TextVerticalMode.TextTop ? -h
-                    : VerticalMode == TextVerticalMode.TextVerticalMid ? -h / 2 : 0;
-                return Along(AlignmentPoint, dx, dy);
-            }
-            set => position = value;
-        }
+        // Left end of the baseline.
+        public Point3d Position { get; set; }
 
         internal double TextWidth => Height * WidthFactor * (TextString ?? "").Length;
 
@@ -92,8 +39,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Vector3d dir = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(transform);
             Height *= dir.Length;
             Rotation = Curve.NormalizeAngle(Math.Atan2(dir.Y, dir.X));
-            position = position.TransformBy(transform);
-            AlignmentPoint = AlignmentPoint.TransformBy(transform);
+            Position = Position.TransformBy(transform);
         }
 
         public override void GetStretchPoints(Point3dCollection stretchPoints)
@@ -104,19 +50,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class AttributeReference : DBText
     {
-        public AttributeReference() { }
-
-        public AttributeReference(Point3d position, string text, string tag, ObjectId style)
-        {
-            Position = position;
-            TextString = text;
-            Tag = tag;
-        }
-
-        public string Tag { get; set; } = "";
-        public bool Invisible { get; set; }
-
-        internal override Extents3d? ComputeExtents() => Invisible ? null : base.ComputeExtents();
     }
 
     public class MText : Entity
@@ -129,8 +62,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Width { get; set; }
         public double Height { get; set; }
         public double Rotation { get; set; }
-        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
-        public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
 
         // Contents without format codes; paragraph breaks become new lines.
         public string Text => PlainText(Contents);
@@ -150,14 +81,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public double ActualHeight => Lines.Length * TextHeight;
 
+        // Location is the top-left corner.
         internal override Extents3d? ComputeExtents()
         {
             double w = Width > 0 ? Width : ActualWidth, h = ActualHeight;
-            int col = ((int)Attachment - 1) % 3, row = ((int)Attachment - 1) / 3;
-            double left = -col * w / 2, top = row == 0 ? 0 : row == 1 ? h / 2 : h;
             double c = Math.Cos(Rotation), s = Math.Sin(Rotation);
             Point3d At(double dx, double dy) => new Point3d(Location.X + dx * c - dy * s, Location.Y + dx * s + dy * c, Location.Z);
-            return ExtentsOf(At(left, top), At(left + w, top), At(left + w, top - h), At(left, top - h));
+            return ExtentsOf(At(0, 0), At(w, 0), At(w, -h), At(0, -h));
         }
 
         public override void TransformBy(Matrix3d transform)

@@ -3,16 +3,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum DxfCode
     {
-        Invalid = -9999,
         Operator = -4,
         Start = 0,
-        Text = 1,
-        BlockName = 2,
-        Handle = 5,
         LinetypeName = 6,
-        TextStyleName = 7,
         LayerName = 8,
-        Color = 62,
         Subclass = 100,
         LayoutName = 410,
     }
@@ -24,8 +18,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             TypeCode = (short)typeCode;
             Value = value;
         }
-
-        public TypedValue(int typeCode) : this(typeCode, null) { }
 
         public short TypeCode { get; }
         public object Value { get; }

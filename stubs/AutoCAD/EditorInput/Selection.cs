@@ -19,8 +19,6 @@ namespace Autodesk.AutoCAD.EditorInput
             values = (TypedValue[])value.Clone();
         }
 
-        public TypedValue[] GetFilter() => (TypedValue[])values.Clone();
-
         // The list is an implied AND; -4 "<and" "<or" "<xor" "<not" open groups that "and>" ... close.
         internal bool Matches(Entity entity)
         {

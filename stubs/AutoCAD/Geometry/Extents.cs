@@ -57,12 +57,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Point2d MinPoint { get; private set; }
         public Point2d MaxPoint { get; private set; }
 
-        public void AddPoint(Point2d point)
-        {
-            MinPoint = new Point2d(Math.Min(MinPoint.X, point.X), Math.Min(MinPoint.Y, point.Y));
-            MaxPoint = new Point2d(Math.Max(MaxPoint.X, point.X), Math.Max(MaxPoint.Y, point.Y));
-        }
-
         public override string ToString() => "(" + MinPoint + "," + MaxPoint + ")";
     }
 

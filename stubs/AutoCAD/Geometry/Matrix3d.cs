@@ -19,8 +19,6 @@ namespace Autodesk.AutoCAD.Geometry
 
         public static Matrix3d Identity => new Matrix3d(new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
 
-        public Vector3d Translation => new Vector3d(this[0, 3], this[1, 3], this[2, 3]);
-
         public static Matrix3d Displacement(Vector3d vector) =>
             new Matrix3d(new double[] { 1, 0, 0, vector.X, 0, 1, 0, vector.Y, 0, 0, 1, vector.Z, 0, 0, 0, 1 });
 
@@ -88,7 +86,6 @@ namespace Autodesk.AutoCAD.Geometry
         }
 
         public Matrix3d PreMultiplyBy(Matrix3d leftSide) => leftSide * this;
-        public Matrix3d PostMultiplyBy(Matrix3d rightSide) => this * rightSide;
 
         // Gauss-Jordan elimination with partial pivoting.
         public Matrix3d Inverse()

@@ -3,20 +3,6 @@ using System;
 
 namespace Autodesk.AutoCAD.Geometry
 {
-    public struct Tolerance
-    {
-        public Tolerance(double equalVector, double equalPoint)
-        {
-            EqualVector = equalVector;
-            EqualPoint = equalPoint;
-        }
-
-        public double EqualVector { get; }
-        public double EqualPoint { get; }
-
-        public static Tolerance Global { get; set; } = new Tolerance(1e-10, 1e-10);
-    }
-
     public struct Point3d : IFormattable
     {
         public Point3d(double x, double y, double z)
@@ -25,8 +11,6 @@ namespace Autodesk.AutoCAD.Geometry
             Y = y;
             Z = z;
         }
-
-        public Point3d(double[] xyz) : this(xyz[0], xyz[1], xyz[2]) { }
 
         public double X { get; }
         public double Y { get; }
@@ -37,34 +21,17 @@ namespace Autodesk.AutoCAD.Geometry
         public static Point3d Origin => new Point3d(0, 0, 0);
 
         public double DistanceTo(Point3d point) => (point - this).Length;
-        public Vector3d GetVectorTo(Point3d point) => point - this;
-        public Vector3d GetAsVector() => new Vector3d(X, Y, Z);
-        public Point3d Add(Vector3d value) => this + value;
-        public Point3d Subtract(Vector3d value) => this - value;
-        public Point3d MultiplyBy(double value) => this * value;
-        public Point3d DivideBy(double value) => this / value;
         public Point3d TransformBy(Matrix3d leftSide) => leftSide * this;
-        public Point3d RotateBy(double angle, Vector3d vector, Point3d centerPoint) =>
-            Matrix3d.Rotation(angle, vector, centerPoint) * this;
-        public double[] ToArray() => new[] { X, Y, Z };
-
-        public bool IsEqualTo(Point3d point) => IsEqualTo(point, Tolerance.Global);
-        public bool IsEqualTo(Point3d point, Tolerance tolerance) => DistanceTo(point) <= tolerance.EqualPoint;
 
         public static Point3d operator +(Point3d p, Vector3d v) => new Point3d(p.X + v.X, p.Y + v.Y, p.Z + v.Z);
         public static Point3d operator -(Point3d p, Vector3d v) => new Point3d(p.X - v.X, p.Y - v.Y, p.Z - v.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Point3d operator *(Point3d p, double f) => new Point3d(p.X * f, p.Y * f, p.Z * f);
-        public static Point3d operator *(double f, Point3d p) => p * f;
-        public static Point3d operator /(Point3d p, double f) => new Point3d(p.X / f, p.Y / f, p.Z / f);
-        public static bool operator ==(Point3d a, Point3d b) => a.IsEqualTo(b);
-        public static bool operator !=(Point3d a, Point3d b) => !a.IsEqualTo(b);
 
         public override bool Equals(object obj) => obj is Point3d p && p.X == X && p.Y == Y && p.Z == Z;
         public override int GetHashCode() => HashCode.Combine(X, Y, Z);
 
         public override string ToString() => ToString(null, null);
-        public string ToString(IFormatProvider provider) => ToString(null, provider);
         public string ToString(string format, IFormatProvider provider) =>
             "(" + X.ToString(format, provider) + "," + Y.ToString(format, provider) + "," + Z.ToString(format, provider) + ")";
     }
@@ -102,33 +69,17 @@ namespace Autodesk.AutoCAD.Geometry
             new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
         public double GetAngleTo(Vector3d vector) => Math.Atan2(CrossProduct(vector).Length, DotProduct(vector));
 
-        public Vector3d Add(Vector3d v) => this + v;
-        public Vector3d Subtract(Vector3d v) => this - v;
-        public Vector3d MultiplyBy(double value) => this * value;
-        public Vector3d DivideBy(double value) => this / value;
-        public Vector3d Negate() => -this;
         public Vector3d TransformBy(Matrix3d leftSide) => leftSide * this;
-        public Vector3d RotateBy(double angle, Vector3d axis) => Matrix3d.Rotation(angle, axis, Point3d.Origin) * this;
-        public bool IsZeroLength() => Length <= Tolerance.Global.EqualVector;
-        public double[] ToArray() => new[] { X, Y, Z };
 
-        public bool IsEqualTo(Vector3d vector) => IsEqualTo(vector, Tolerance.Global);
-        public bool IsEqualTo(Vector3d vector, Tolerance tolerance) => (this - vector).Length <= tolerance.EqualVector;
-
-        public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-        public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3d operator -(Vector3d v) => new Vector3d(-v.X, -v.Y, -v.Z);
         public static Vector3d operator *(Vector3d v, double f) => new Vector3d(v.X * f, v.Y * f, v.Z * f);
         public static Vector3d operator *(double f, Vector3d v) => v * f;
         public static Vector3d operator /(Vector3d v, double f) => new Vector3d(v.X / f, v.Y / f, v.Z / f);
-        public static bool operator ==(Vector3d a, Vector3d b) => a.IsEqualTo(b);
-        public static bool operator !=(Vector3d a, Vector3d b) => !a.IsEqualTo(b);
 
         public override bool Equals(object obj) => obj is Vector3d v && v.X == X && v.Y == Y && v.Z == Z;
         public override int GetHashCode() => HashCode.Combine(X, Y, Z);
 
         public override string ToString() => ToString(null, null);
-        public string ToString(IFormatProvider provider) => ToString(null, provider);
         public string ToString(string format, IFormatProvider provider) =>
             "(" + X.ToString(format, provider) + "," + Y.ToString(format, provider) + "," + Z.ToString(format, provider) + ")";
     }

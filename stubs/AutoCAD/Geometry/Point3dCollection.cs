@@ -1,11 +1,10 @@
 // Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.Geometry): ordered list of 3D points.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace Autodesk.AutoCAD.Geometry
 {
-    public sealed class Point3dCollection : IEnumerable<Point3d>, IDisposable
+    public sealed class Point3dCollection : IEnumerable<Point3d>
     {
         private readonly List<Point3d> points = new List<Point3d>();
 
@@ -30,17 +29,7 @@ namespace Autodesk.AutoCAD.Geometry
             return points.Count - 1;
         }
 
-        public void Insert(int index, Point3d value) => points.Insert(index, value);
-        public void Remove(Point3d value) => points.Remove(value);
-        public void RemoveAt(int index) => points.RemoveAt(index);
-        public void Clear() => points.Clear();
-        public bool Contains(Point3d value) => points.Contains(value);
-        public int IndexOf(Point3d value) => points.IndexOf(value);
-        public void CopyTo(Point3d[] array, int index) => points.CopyTo(array, index);
-
         public IEnumerator<Point3d> GetEnumerator() => points.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        public void Dispose() { }
     }
 }

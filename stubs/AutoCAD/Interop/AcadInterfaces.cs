@@ -62,25 +62,14 @@ namespace AutoCAD
     // Row types and grid line types are the AcRowType / AcGridLineType bit values, passed as ints.
     public interface AcadTable
     {
-        int Rows { get; }
-        int Columns { get; }
-        object InsertionPoint { get; }
         void SetText(int row, int col, string pStr);
-        string GetText(int row, int col);
         void SetColumnWidth(int col, double width);
-        double GetColumnWidth(int col);
         void SetRowHeight(int row, double height);
-        double GetRowHeight(int row);
         void SetTextHeight(int rowTypes, double textHeight);
-        double GetTextHeight(int rowType);
         void SetAlignment(int rowTypes, AcCellAlignment cellAlignment);
-        AcCellAlignment GetAlignment(int rowType);
         void SetContentColor(int rowTypes, AcadAcCmColor pColor);
-        AcadAcCmColor GetContentColor(int rowType);
         void SetGridColor(int gridLineTypes, int rowTypes, AcadAcCmColor pColor);
-        AcadAcCmColor GetGridColor(int gridLineType, int rowType);
         void MergeCells(int minRow, int maxRow, int minCol, int maxCol);
-        bool IsMergedCell(int row, int col, out int minRow, out int maxRow, out int minCol, out int maxCol);
     }
 }
 

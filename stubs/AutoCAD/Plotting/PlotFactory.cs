@@ -5,7 +5,6 @@ namespace Autodesk.AutoCAD.PlottingServices
     {
         NotPlotting = 0,
         ForegroundPlotting = 1,
-        BackgroundPlotting = 2
     }
 
     public static class PlotFactory

@@ -9,18 +9,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum PlotType
     {
         Display = 0,
-        Extents = 1,
-        Limits = 2,
-        View = 3,
         Window = 4,
-        Layout = 5
     }
 
     public enum PlotRotation
     {
         Degrees000 = 0,
         Degrees090 = 1,
-        Degrees180 = 2,
         Degrees270 = 3
     }
 
@@ -35,7 +30,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum StdScaleType
     {
         ScaleToFit = 0,
-        StdScale1To1 = 16
     }
 
     public sealed class CustomScale

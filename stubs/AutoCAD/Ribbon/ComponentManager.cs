@@ -1,6 +1,4 @@
 // Stand-in for AutoCAD's ribbon framework (Autodesk.Windows, AdWindows.dll): the component manager that owns the ribbon.
-using System;
-
 namespace Autodesk.Windows
 {
     public static class ComponentManager
@@ -17,18 +15,5 @@ namespace Autodesk.Windows
                 return ribbon;
             }
         }
-
-        // Raised by AutoCAD while it builds its own ribbon items; the stand-in builds none, so it never fires.
-        public static event EventHandler<RibbonItemEventArgs> ItemInitialized;
-    }
-
-    public class RibbonItemEventArgs : EventArgs
-    {
-        public RibbonItemEventArgs(RibbonItem item)
-        {
-            Item = item;
-        }
-
-        public RibbonItem Item { get; }
     }
 }

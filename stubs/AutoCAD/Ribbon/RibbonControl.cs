@@ -1,14 +1,11 @@
 // Stand-in for AutoCAD's ribbon framework (Autodesk.Windows, AdWindows.dll): the ribbon, its tabs and panels, kept as plain data.
 using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace Autodesk.Windows
 {
     public class RibbonControl
     {
         public RibbonTabCollection Tabs { get; } = new RibbonTabCollection();
-
-        public RibbonTab FindTab(string id) => Tabs.FirstOrDefault(t => t.Id == id);
     }
 
     public class RibbonTab

@@ -13,7 +13,6 @@ namespace Autodesk.Windows
 
     public class RibbonItem
     {
-        public string Id { get; set; }
         public string Text { get; set; }
         public bool ShowText { get; set; } = true;
         public bool ShowImage { get; set; } = true;

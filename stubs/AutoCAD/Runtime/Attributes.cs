@@ -14,17 +14,6 @@ namespace Autodesk.AutoCAD.Runtime
         public string GlobalName { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class CommandClassAttribute : Attribute
-    {
-        public CommandClassAttribute(Type type)
-        {
-            Type = type;
-        }
-
-        public Type Type { get; }
-    }
-
     [AttributeUsage(AttributeTargets.Assembly)]
     public sealed class ExtensionApplicationAttribute : Attribute
     {

@@ -88,13 +88,6 @@ namespace Autodesk.AutoCAD.Runtime
             }
         }
 
-        public bool IsDerivedFrom(RXClass other)
-        {
-            for (RXClass c = this; c != null; c = c.MyParent)
-                if (c == other) return true;
-            return false;
-        }
-
         // The class of a managed type; a type the table does not name takes its nearest named base.
         public static RXClass GetClass(Type type)
         {
