@@ -87,7 +87,7 @@ namespace MeldaVel.Tests
             Assert.Equal(new[] { EntityTypeDefinitionModel.ExtendTypeEnum.RedLine }, entities[3].EntityEnumType);
             Assert.Equal("1", entities[3].Color);
 
-            Assert.Equal("规划审查_用地红线", AppConfigLayerTools.GetLayerconfigname(LayerOperation.LayerdType.e_FactoryPline));
+            Assert.Equal("用地红线", AppConfigLayerTools.GetLayerconfigname(LayerOperation.LayerdType.e_FactoryPline));
             Assert.Equal("PUB_TEXT", AppConfigLayerTools.GetLayerConfigName(EntityTypeDefinitionModel.ExtendTypeEnum.PubEconomicIndicators));
             Assert.Equal(LayerOperation.LayerdType.e_FactoryText, LayerOperation.getLayerdName("PUB_TEXT"));
             Assert.Equal("污水主管标注", LayerOperation.getLayerdNameEx(2));
