@@ -36,9 +36,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override ObjectId Id => ObjectId;
         public bool IsErased { get; private set; }
 
-        // As in AutoCAD this is true only while the object is being closed, so it always reads false here.
-        public bool IsReallyClosing => false;
-
         public void Erase() => IsErased = true;
 
         // A copy that belongs to no database.

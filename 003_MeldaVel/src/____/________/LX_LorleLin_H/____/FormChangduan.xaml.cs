@@ -1523,7 +1523,7 @@ namespace MeldaVel
                 {
                     Polyline pLine = (Polyline)ids[i].GetObject(OpenMode.ForRead);
                     //找到了封闭的多段线
-                    if (!pLine.IsReallyClosing) continue; 
+                    if (!pLine.Closed) continue; 
 
                     //获取顶点数量
                     int nCount = pLine.NumberOfVertices;

@@ -1105,7 +1105,7 @@ namespace MeldaVel
                 {
 
                     Polyline pline = (Polyline)ids[i].GetObject(OpenMode.ForRead);
-                    if (pline.IsReallyClosing == false)
+                    if (pline.Closed == false)
                         continue;
                     int iVetexTotalNum = pline.NumberOfVertices;
                         
