@@ -30,7 +30,14 @@ namespace Autodesk.Windows
 
     public class RibbonButton : RibbonCommandItem
     {
-        public Orientation Orientation { get; set; } = Orientation.Horizontal;
+        // kept as a number, so that a button (and the handler that reads it) loads where WPF's Orientation can't
+        private int orientation = (int)Orientation.Horizontal;
+
+        public Orientation Orientation
+        {
+            get { return (Orientation)orientation; }
+            set { orientation = (int)value; }
+        }
     }
 
     public class RibbonListButton : RibbonButton
