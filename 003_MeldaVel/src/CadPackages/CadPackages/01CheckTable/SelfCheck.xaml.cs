@@ -763,7 +763,7 @@ namespace RedactionManager.UI.CheckTable
             {
                 List<FrameworkElement> elements = new List<FrameworkElement>();
                 elements.Add(txjcPanel);
-                SaveFrameworkElementToPDF(elements, dialog.FileName, "SpotCheck");
+                SaveFrameworkElementToPDF(elements, dialog.FileName, "SelfCheck");
             }
         }
 
