@@ -20,6 +20,7 @@ namespace MeldaVel.Tests
             Assert.Equal(new[] { new Point3d(0, 0, 0), new Point3d(50, 50, 0), new Point3d(100, 100, 0) }, arcs.Select(a => a.Center));
             Assert.All(arcs, a => Assert.Equal(20, a.Radius));
             Assert.Equal(Math.PI / 4, arcs[0].EndAngle, 9);
+            Assert.Equal(Math.PI / 2, arcs[1].EndAngle, 9);
             Assert.Equal(Math.PI / 2, arcs[2].EndAngle, 9);
         }
 

@@ -31,7 +31,7 @@ namespace Gcode
             a1.EndAngle = System.Math.PI / 4;
             a1.Radius = 20;
 
-            Arc a2 = new Arc(new Point3d(50, 50, 0), 20, System.Math.PI / 4.0.angle2degree(), System.Math.PI / 2.0.angle2degree());
+            Arc a2 = new Arc(new Point3d(50, 50, 0), 20, 45.0.dgree2Angle(), 90.0.dgree2Angle());
             Arc a3 = new Arc(new Point3d(100, 100, 0), new Vector3d(0, 0, 1), 20, System.Math.PI / 4, System.Math.PI / 2);
 
             Database db = HostApplicationServices.WorkingDatabase;

@@ -256,6 +256,7 @@ namespace MeldaVel
         [CommandMethod("R1Ga1OutPutBdb")]
         public void R1Ga1OutPutBdb()
         {
+            OutputBdbManager.Merge2Bdb(BdbProfessionType.e_Gallery_H);
         }
 
 
@@ -303,6 +304,13 @@ namespace MeldaVel
         {
             g_FormCollectRiverPlan = new FormRiverNew();
             Application.ShowModelessWindow(g_FormCollectRiverPlan);
+        }
+
+        //河道 - 1.总平面图 - 导出bdb结构数据
+        [CommandMethod("R1RiverOutPutBdb")]
+        public void R1RiverOutPutBdb()
+        {
+            OutputBdbManager.Merge2Bdb(BdbProfessionType.e_River_Plan);
         }
 
         //地铁
@@ -609,7 +617,8 @@ namespace MeldaVel
         [CommandMethod("cmdCollectRiver")]
         public void cmdCollectRiver()
         {
-
+            g_FormCollectRiverPlan = new FormRiverNew();
+            Application.ShowModelessWindow(g_FormCollectRiverPlan);
         }
         #endregion
 
@@ -868,13 +877,6 @@ namespace MeldaVel
                 } while (bDBProgressBar.Value < 90);
             });
             threadBDB.Start();
-            bDBProgressBar.Closed += (sender, e) =>
-            {
-                if (threadBDB != null)
-                {
-                    threadBDB.Abort();
-                }
-            };
 
             string pathPdf = "e:\\output.pdf";
             TotalData totalData = new TotalData();

@@ -117,13 +117,6 @@ namespace MeldaVel
 
             threadBDB.Start();
 
-            bDBProgressBar.Closed += (sender, e) =>
-            {
-                if (threadBDB != null)
-                {
-                    threadBDB.Abort();
-                }
-            };
             Guid guid = new Guid();
             guid = System.Guid.NewGuid();
 
@@ -239,13 +232,6 @@ namespace MeldaVel
 
             threadBDB.Start();
 
-            bDBProgressBar.Closed += (sender, e) =>
-            {
-                if (threadBDB != null)
-                {
-                    threadBDB.Abort();
-                }
-            };
             Guid guid = new Guid();
             guid = System.Guid.NewGuid();
 
@@ -466,6 +452,32 @@ namespace MeldaVel
 
             m_totalData.listBriageBaseInfo = new List<CCoutInfo>(FormCollectBriagePlan.listBriageBaseInfo.ToList());
             m_totalData.listBriageMemoInfo = new List<CCoutInfo>(FormCollectBriagePlan.listBriageMemoInfo.ToList());
+        }
+
+        public static void InitDataInfo_RailSubAll()
+        {
+            CProjectInfo cd = new CProjectInfo();
+            cd.BdbType = BdbProfessionType.e_Railway_H;
+            cd.ProjectName = FormCollectRailSubAll.sProjectName;
+            m_mergeStr1 = JsonClass.ModelToString<CProjectInfo>(cd);
+
+            m_totalData.Init();
+            m_totalData.sProjectName = FormCollectRailSubAll.sProjectName;
+            m_totalData.listRailSubAll_MainInfo = new List<CCoutInfo>(FormCollectRailSubAll.listMainStationInfo.ToList());
+            m_totalData.listRailSubAll_ControlPointInfo = new List<CCoutInfo>(FormCollectRailSubAll.listStationControlPointInfo.ToList());
+        }
+
+        public static void InitDataInfo_RailSubV()
+        {
+            CProjectInfo cd = new CProjectInfo();
+            cd.BdbType = BdbProfessionType.e_Railway_V;
+            cd.ProjectName = FormCollectRailSubV.sProjectName;
+            m_mergeStr1 = JsonClass.ModelToString<CProjectInfo>(cd);
+
+            m_totalData.Init();
+            m_totalData.sProjectName = FormCollectRailSubV.sProjectName;
+            m_totalData.listRailSubV_MainInfo = new List<CCoutInfo>(FormCollectRailSubV.listMainStationInfo.ToList());
+            m_totalData.listRailSubV_ControlPointInfo = new List<CCoutInfo>(FormCollectRailSubV.listStationControlPointInfo.ToList());
         }
 
 
@@ -838,6 +850,14 @@ namespace MeldaVel
             else if (type == BdbProfessionType.e_Bridge_H)
             {
                 InitDataInfo_Briage();
+            }
+            else if (type == BdbProfessionType.e_Railway_H)
+            {
+                InitDataInfo_RailSubAll();
+            }
+            else if (type == BdbProfessionType.e_Railway_V)
+            {
+                InitDataInfo_RailSubV();
             }
             else if (type == BdbProfessionType.e_Road_H)
             {
@@ -1434,13 +1454,6 @@ namespace MeldaVel
 
             threadBDB.Start();
 
-            bDBProgressBar.Closed += (sender, e) =>
-            {
-                if (threadBDB != null)
-                {
-                    threadBDB.Abort();
-                }
-            };
             string strTotalDataJson = m_strAllTotalData;
             byte[] result = Encoding.Default.GetBytes(strTotalDataJson);
 

@@ -93,6 +93,11 @@ namespace MeldaVel
         public List<CPointInfo> listGaojia_OutsidePointInfo { get; set; } = new List<CPointInfo>();
         public List<CCoutInfo> listGaojia_ControlPointInfo { get; set; } = new List<CCoutInfo>();
 
+        public List<CCoutInfo> listRailSubAll_MainInfo { get; set; } = new List<CCoutInfo>();
+        public List<CCoutInfo> listRailSubAll_ControlPointInfo { get; set; } = new List<CCoutInfo>();
+        public List<CCoutInfo> listRailSubV_MainInfo { get; set; } = new List<CCoutInfo>();
+        public List<CCoutInfo> listRailSubV_ControlPointInfo { get; set; } = new List<CCoutInfo>();
+
         public List<CNamesInfo> listRoadBase_MainInfo { get; set; } = new List<CNamesInfo>();
         public List<CPointInfo> listRoadBase_ControlPointInfo { get; set; } = new List<CPointInfo>();
         public List<CNamesInfo> listRoadBaseV_MainInfo { get; set; } = new List<CNamesInfo>();

@@ -892,7 +892,7 @@ namespace MeldaVel
 
         private void Button_output(object sender, RoutedEventArgs e)
         {
-            OutputBdbManager.exportbdbByType(BdbProfessionType.e_Bridge_H, false, "", "", CommonDeal.m_StyleSheet);
+            OutputBdbManager.exportbdbByType(BdbProfessionType.e_Railway_H, false, "", "", CommonDeal.m_StyleSheet);
         }
     }
 }

@@ -1062,7 +1062,7 @@ namespace MeldaVel
                         ObjectId objectId = objectIds[i];
                         if (!objectId.ObjectClass.DxfName.ToUpper().Equals("VIEWPORT"))
                             return false;
-                        Viewport vp = transaction.GetObject(objectId, OpenMode.ForWrite) as Viewport;
+                        Viewport vp = transaction.GetObject(objectId, OpenMode.ForRead) as Viewport;
                         listVV.Add(vp);
                     }
                     transaction.Commit();

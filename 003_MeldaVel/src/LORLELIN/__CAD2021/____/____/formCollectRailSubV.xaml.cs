@@ -970,7 +970,7 @@ Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveD
 
         private void Button_output(object sender, System.Windows.RoutedEventArgs e)
         {
-            OutputBdbManager.exportbdbByType(BdbProfessionType.e_Bridge_H, false, "", "", CommonDeal.m_StyleSheet);
+            OutputBdbManager.exportbdbByType(BdbProfessionType.e_Railway_V, false, "", "", CommonDeal.m_StyleSheet);
         }
     }
 
