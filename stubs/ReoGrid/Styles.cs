@@ -46,15 +46,6 @@ namespace unvell.ReoGrid
         public SolidColor BackColor { get; set; }
         public ReoGridHorAlign HAlign { get; set; }
         public ReoGridVerAlign VAlign { get; set; }
-
-        // Takes over the values that other's Flag names.
-        internal void Apply(WorksheetRangeStyle other)
-        {
-            if ((other.Flag & PlainStyleFlag.BackColor) != 0) BackColor = other.BackColor;
-            if ((other.Flag & PlainStyleFlag.HorizontalAlign) != 0) HAlign = other.HAlign;
-            if ((other.Flag & PlainStyleFlag.VerticalAlign) != 0) VAlign = other.VAlign;
-            Flag |= other.Flag;
-        }
     }
 
     public enum BorderLineStyle

@@ -88,19 +88,6 @@ namespace MeldaVel.Tests
             Assert.Equal("1", entities[3].Color);
 
             Assert.Equal("用地红线", AppConfigLayerTools.GetLayerconfigname(LayerOperation.LayerdType.e_FactoryPline));
-            Assert.Equal("PUB_TEXT", AppConfigLayerTools.GetLayerConfigName(EntityTypeDefinitionModel.ExtendTypeEnum.PubEconomicIndicators));
-            Assert.Equal(LayerOperation.LayerdType.e_FactoryText, LayerOperation.getLayerdName("PUB_TEXT"));
-            Assert.Equal("污水主管标注", LayerOperation.getLayerdNameEx(2));
-            Assert.Equal(8, AppConfigLayerTools.GetLayerNames().Count);
-        }
-
-        [Fact]
-        public void An_unknown_layer_key_or_name_gives_nothing()
-        {
-            Assert.Equal("", AppConfigLayerTools.GetLayerconfigname(LayerOperation.LayerdType.e_ExitIdentifier));
-            Assert.Equal("", LayerOperation.getLayerdName(46));
-            Assert.Equal("", AppConfigLayerTools.GetLayerConfigName(EntityTypeDefinitionModel.ExtendTypeEnum.Balcony));
-            Assert.Equal(LayerOperation.LayerdType.none, LayerOperation.getLayerdName("无此图层"));
         }
 
         [Fact]

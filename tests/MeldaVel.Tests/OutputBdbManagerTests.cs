@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using Autodesk.AutoCAD.ApplicationServices;
 using AutoCAD;
+using MeldaVel.Command;
 using MeldaVel.Common;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -42,6 +45,34 @@ namespace MeldaVel.Tests
             var kept = read;
             Assert.False(OutputBdbManager.ReadTmpFileToStruct(Path.Combine(dir, "工程A_纵断.txt"), ref read));
             Assert.Same(kept, read);
+        }
+
+        [Fact]
+        public void SetBdbFile_writes_the_plotted_pdf_and_the_json_under_the_key_and_refuses_without_the_pdf()
+        {
+            // the part file exportbdbByTypeDeal writes beside tmp.pdf (OutputBdbManager's statics load WPF, so it is called directly)
+            string pdf = Path.Combine(dir, "tmp.pdf"), bdb = Path.Combine(dir, "桥梁", "桥梁平面.bdb");
+            byte[] plotted = Encoding.ASCII.GetBytes("%PDF-1.4 plotted");
+            File.WriteAllBytes(pdf, plotted);
+            string json = JsonClass.ModelToString(new TotalData { sProjectName = "工程A", sCheckInfo = "CheckInfo-1" });
+
+            Assert.True(GenerateBDB.SetBdbFile(pdf, bdb, "key", json, "{\"BdbType\":10}", ""));
+            byte[] file = File.ReadAllBytes(bdb);
+            Assert.Equal("BDB1", Encoding.ASCII.GetString(file, 0, 4));
+            Assert.DoesNotContain("CheckInfo-1", Encoding.UTF8.GetString(file));
+            // read back: salt, iv, then the parts under AES with the key
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes("key"), file[4..20], 10000, HashAlgorithmName.SHA256, 32);
+                var parts = new BinaryReader(new MemoryStream(aes.DecryptCbc(file[36..], file[20..36])));
+                Assert.Equal(plotted, parts.ReadBytes(parts.ReadInt32()));
+                Assert.Equal(json, Encoding.UTF8.GetString(parts.ReadBytes(parts.ReadInt32())));
+            }
+
+            File.Delete(pdf);
+            File.Delete(bdb);
+            Assert.False(GenerateBDB.SetBdbFile(pdf, bdb, "key", json, "", ""));
+            Assert.False(File.Exists(bdb));
         }
 
         [Fact]

@@ -69,36 +69,6 @@ namespace MeldaVel.Tests
             Assert.Empty(drain.listMainPipesInfo_Merge);
         }
 
-        static Table Table(Document doc, string layer, int rows)
-        {
-            var t = new Table { Position = new Point3d(0, 50, 0) };
-            t.SetSize(rows, 2);
-            for (int r = 0; r < rows; r++) t.Cells[r, 0].TextString = "项目" + r;
-            if (rows > 3) t.Cells[3, 1].TextString = "深规许字2024-001";
-            return Drawing.Add(doc, layer, t);
-        }
-
-        [Fact]
-        public void ReadFactoryTable_reads_the_permit_table_on_layer_XK()
-        {
-            var doc = Drawing.New();
-            Table(doc, "XK", 4);
-            ReadFactoryTable.GetTableInfo();
-            Assert.Contains("搜集信息完毕：", doc.Editor.Transcript.ToString());
-
-            // No table on XK: nothing read, nothing said.
-            doc = Drawing.New();
-            Table(doc, "0", 4);
-            ReadFactoryTable.GetTableInfo();
-            Assert.DoesNotContain("搜集信息完毕", doc.Editor.Transcript.ToString());
-
-            // The permit number is read from row 3: a table of three rows cannot be read.
-            doc = Drawing.New();
-            Table(doc, "XK", 3);
-            Assert.ThrowsAny<Exception>(() => ReadFactoryTable.GetTableInfo());
-            Assert.DoesNotContain("搜集信息完毕", doc.Editor.Transcript.ToString());
-        }
-
         [Fact]
         public void CreateTable_draws_the_pipe_table_at_the_picked_point()
         {

@@ -10,17 +10,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
     {
         static DocumentCollection documentManager;
 
-        // System variables kept by value; CVPORT, CTAB, CLAYER and TILEMODE are read from the active drawing.
+        // System variables kept by value; CVPORT is read from the active drawing.
         static readonly Dictionary<string, object> variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
         {
             ["BACKGROUNDPLOT"] = (short)2,
-            ["FILEDIA"] = (short)1,
-            ["CMDECHO"] = (short)1,
-            ["OSMODE"] = (short)4133,
-            ["PICKBOX"] = (short)3,
-            ["INSUNITS"] = (short)4,
-            ["LUNITS"] = (short)2,
-            ["LUPREC"] = (short)4,
             ["TARGET"] = new double[] { 0, 0, 0 },
         };
 
@@ -28,19 +21,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static object GetSystemVariable(string name)
         {
-            Database db = DocumentManager.MdiActiveDocument?.Database;
-            switch (name.ToUpperInvariant())
+            if (name.Equals("CVPORT", StringComparison.OrdinalIgnoreCase))
             {
-                case "CVPORT":
-                    return (short)(db == null || db.TileMode ? 1 : 2);
-                case "TILEMODE":
-                    return (short)(db == null || db.TileMode ? 1 : 0);
-                case "CTAB":
-                    return db?.CurrentLayoutName;
-                case "CLAYER":
-                    return db == null ? "0" : ((LayerTableRecord)db.Clayer.GetObject(OpenMode.ForRead)).Name;
-                case "DWGNAME":
-                    return DocumentManager.MdiActiveDocument?.Name;
+                Database db = DocumentManager.MdiActiveDocument?.Database;
+                return (short)(db == null || db.TileMode ? 1 : 2);
             }
             if (!variables.TryGetValue(name, out object value))
                 throw new Runtime.Exception(ErrorStatus.InvalidInput, "eInvalidInput: unknown system variable " + name);
@@ -49,16 +33,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static void SetSystemVariable(string name, object value)
         {
-            Database db = DocumentManager.MdiActiveDocument?.Database;
-            switch (name.ToUpperInvariant())
-            {
-                case "CTAB":
-                    LayoutManager.Current.CurrentLayout = (string)value;
-                    return;
-                case "CLAYER":
-                    db.Clayer = db.LayerTable[(string)value];
-                    return;
-            }
             variables[name] = value;
         }
     }

@@ -65,7 +65,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override string ToString() => Value.ToString("X", CultureInfo.InvariantCulture);
     }
 
-    public sealed class ObjectIdCollection : DisposableWrapper, IList<ObjectId>, IList
+    public sealed class ObjectIdCollection : DisposableWrapper, IEnumerable<ObjectId>
     {
         readonly List<ObjectId> ids = new List<ObjectId>();
 
@@ -75,54 +75,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public int Count => ids.Count;
-        public ObjectId this[int index] { get => ids[index]; set => ids[index] = value; }
-        public int Add(ObjectId value) { ids.Add(value); return ids.Count - 1; }
-        public bool Contains(ObjectId value) => ids.Contains(value);
-        public int IndexOf(ObjectId value) => ids.IndexOf(value);
-        public void Insert(int index, ObjectId value) => ids.Insert(index, value);
-        public void Remove(ObjectId value) => ids.Remove(value);
-        public void RemoveAt(int index) => ids.RemoveAt(index);
-        public void Clear() => ids.Clear();
-        public void CopyTo(ObjectId[] array, int index) => ids.CopyTo(array, index);
         public IEnumerator<ObjectId> GetEnumerator() => ids.GetEnumerator();
-
-        bool ICollection<ObjectId>.IsReadOnly => false;
-        void ICollection<ObjectId>.Add(ObjectId item) => ids.Add(item);
-        bool ICollection<ObjectId>.Remove(ObjectId item) => ids.Remove(item);
         IEnumerator IEnumerable.GetEnumerator() => ids.GetEnumerator();
-        object IList.this[int index] { get => ids[index]; set => ids[index] = (ObjectId)value; }
-        bool IList.IsFixedSize => false;
-        bool IList.IsReadOnly => false;
-        int IList.Add(object value) => Add((ObjectId)value);
-        bool IList.Contains(object value) => value is ObjectId id && ids.Contains(id);
-        int IList.IndexOf(object value) => value is ObjectId id ? ids.IndexOf(id) : -1;
-        void IList.Insert(int index, object value) => ids.Insert(index, (ObjectId)value);
-        void IList.Remove(object value) => ids.Remove((ObjectId)value);
-        bool ICollection.IsSynchronized => false;
-        object ICollection.SyncRoot => ids;
-        void ICollection.CopyTo(Array array, int index) => ((ICollection)ids).CopyTo(array, index);
     }
 
-    public sealed class DBObjectCollection : DisposableWrapper, IList
+    public sealed class DBObjectCollection : DisposableWrapper
     {
         readonly List<DBObject> objects = new List<DBObject>();
 
-        public int Count => objects.Count;
         public int Add(DBObject value) { objects.Add(value); return objects.Count - 1; }
-        public void RemoveAt(int index) => objects.RemoveAt(index);
-        public void Clear() => objects.Clear();
-        public IEnumerator GetEnumerator() => objects.GetEnumerator();
-
-        object IList.this[int index] { get => objects[index]; set => objects[index] = (DBObject)value; }
-        bool IList.IsFixedSize => false;
-        bool IList.IsReadOnly => false;
-        int IList.Add(object value) => Add((DBObject)value);
-        bool IList.Contains(object value) => objects.Contains(value as DBObject);
-        int IList.IndexOf(object value) => objects.IndexOf(value as DBObject);
-        void IList.Insert(int index, object value) => objects.Insert(index, (DBObject)value);
-        void IList.Remove(object value) => objects.Remove(value as DBObject);
-        bool ICollection.IsSynchronized => false;
-        object ICollection.SyncRoot => objects;
-        void ICollection.CopyTo(Array array, int index) => ((ICollection)objects).CopyTo(array, index);
     }
 }

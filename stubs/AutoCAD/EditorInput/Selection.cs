@@ -19,7 +19,7 @@ namespace Autodesk.AutoCAD.EditorInput
             values = (TypedValue[])value.Clone();
         }
 
-        // The list is an implied AND; -4 "<and" "<or" "<xor" "<not" open groups that "and>" ... close.
+        // The list is an implied AND; -4 "<and" "<or" open groups that "and>" "or>" close.
         internal bool Matches(Entity entity)
         {
             int i = 0;
@@ -48,17 +48,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 results.Add(Test(e, tv));
                 i++;
             }
-            switch (op)
-            {
-                case "or":
-                    return results.Contains(true);
-                case "xor":
-                    return results.FindAll(r => r).Count == 1;
-                case "not":
-                    return results.Count > 0 && !results[0];
-                default:
-                    return !results.Contains(false);
-            }
+            return op == "or" ? results.Contains(true) : !results.Contains(false);
         }
 
         static bool Test(Entity e, TypedValue tv)
@@ -68,16 +58,10 @@ namespace Autodesk.AutoCAD.EditorInput
             {
                 case 0:
                     return Wildcard.Match(e.GetRXClass().DxfName, pattern);
-                case 2:
-                    return e is BlockReference br && Wildcard.Match(br.Name, pattern);
-                case 5:
-                    return string.Equals(e.Handle.ToString(), pattern, StringComparison.OrdinalIgnoreCase);
                 case 6:
                     return Wildcard.Match(e.Linetype, pattern);
                 case 8:
                     return Wildcard.Match(e.Layer, pattern);
-                case 62:
-                    return e.ColorIndex == Convert.ToInt32(tv.Value);
                 case 100:
                     // A subclass marker matches with or without its "AcDb" prefix, so "DIMENSION" finds dimensions.
                     for (RXClass c = e.GetRXClass(); c != null; c = c.MyParent)

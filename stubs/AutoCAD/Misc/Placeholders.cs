@@ -1,14 +1,6 @@
 // Stand-in for AutoCAD's managed API: namespaces the project imports without using anything from them; one type each so the usings compile.
 using Autodesk.AutoCAD.Runtime;
 
-namespace Autodesk.AutoCAD
-{
-    public static class AutoCADStandIn
-    {
-        public const string Description = "In-memory stand-in for AutoCAD's managed API";
-    }
-}
-
 namespace Autodesk.AutoCAD.Colors
 {
     public enum ColorMethod
