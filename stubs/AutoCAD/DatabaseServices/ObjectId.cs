@@ -28,6 +28,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsNull => obj == null;
         public bool IsErased => obj != null && obj.IsErased;
         public RXClass ObjectClass => obj?.GetRXClass();
+        public Database Database => obj?.Database;
         public long OldIdPtr => obj == null ? 0 : obj.Serial;
 
         public DBObject GetObject(OpenMode mode) => GetObject(mode, false);

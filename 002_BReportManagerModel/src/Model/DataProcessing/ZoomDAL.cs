@@ -108,7 +108,15 @@ namespace ReportManager.Model.DataProcessing
                 {
                     if (!item.ObjectId.IsErased 
                         && !item.ObjectId.IsNull)
-                    item.Unhighlight();
+                    {
+                        using (var trans = item.ObjectId.Database.TransactionManager.StartTransaction())
+                        {
+                            var ent = trans.GetObject(item.ObjectId, OpenMode.ForRead) as Entity;
+                            if (ent != null)
+                                ent.Unhighlight();
+                            trans.Commit();
+                        }
+                    }
                 }
                 HighlightEntityList = null;
             }
@@ -146,7 +154,7 @@ namespace ReportManager.Model.DataProcessing
                         }
                         else
                         {
-                            zoomSucceed = false;
+                            continue;
                         }
                     }
 
@@ -184,7 +192,7 @@ namespace ReportManager.Model.DataProcessing
 
                         ed.ZoomWindow(ptLLmin, ptURmax);
 
-                        ObjectId[] objs = objectIdList.ToArray();
+                        ObjectId[] objs = HighlightEntityList.Select(e => e.ObjectId).ToArray();
                         ed.SetImpliedSelection(SelectionSet.FromObjectIds(objs));
                     }
                     trans.Commit();
