@@ -169,7 +169,12 @@ namespace MeldaVel
             m_stubCalc.InitStartStub(sStartStub, 1000, true);
 
             m_dblStartX = plineRef.StartPoint.X; //系统默认0桩号的x值，属于规划高程x值的扩展
-            double xScale = Convert.ToDouble(xscale.Text);
+            double xScale;
+            if (!double.TryParse(xscale.Text, out xScale))
+            {
+                doc.Editor.WriteMessage("横向比例输入无效，无法计算桩号。\n");
+                return;
+            }
             for (int i = 0; i < iNumber; i++)
             {
                 Point3d pt = plineRef.GetPoint3dAt(i);
@@ -208,6 +213,13 @@ namespace MeldaVel
                 return;
             }
 
+            double xScale;
+            if (!double.TryParse(xscale.Text, out xScale))
+            {
+                ed.WriteMessage("横向比例输入无效，无法计算桩号。\n");
+                return;
+            }
+
             CultureInfo myCI = new CultureInfo("en-US");
             foreach (var item in listAlignedDimensions)
             {
@@ -215,7 +227,7 @@ namespace MeldaVel
                 listRoadBaseV_DealInfo.Add(new CNamesInfo()
                 {
                     index = (listRoadBaseV_DealInfo.Count + 1).ToString(),
-                    name1 = m_stubCalc.GetNewStub(item.XLine1Point.X - m_dblStartX, "f0", "f1"),
+                    name1 = m_stubCalc.GetNewStub((item.XLine1Point.X - m_dblStartX) / xScale, "f0", "f1"),
                     name2 = item.DimensionText,
                     name3 = dblDis.ToString("f0", myCI),
                     ptlocation = MeldaVel.interactive.input.MathKit.Trans2XYZPoint(CommonDeal.TransToLayout_3d(m_vp, item.XLine1Point)),
