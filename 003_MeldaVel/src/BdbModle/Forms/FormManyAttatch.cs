@@ -104,6 +104,7 @@ namespace MeldaVel
             foreach (var itemContent in strListContent)
             {
                 DBText pText = GetTargerText(sTextLayer, strTable, itemContent); //从理论上来说，在所有文字中是唯一的
+                if (pText == null) continue;
                 //找到最靠近此文字的左右垂直边界
                 List<Curve> listVertical = GetNearrestLine(sPLineLayer, pText, 1);
                 //找到最靠近此文字的上下水平边界
@@ -123,11 +124,17 @@ namespace MeldaVel
             }
             //排序高度集合
             List<string> listHeightSorted = new List<string>(listHeight_Number);
-            listHeightSorted.Sort((a, b) => Double.Parse(a) >= Double.Parse(b) ? -1 : 1);
+            if (listHeightSorted.Count == 0) return new List<string>();
+            listHeightSorted.Sort((a, b) => ParseHeight(b).CompareTo(ParseHeight(a)));
             //获取最大的高度数据
             int iIndex = listHeight_Number.IndexOf(listHeightSorted[0]);
             List<string> strLongHeight = new List<string>() { listNumber[iIndex], listHeight_Number[iIndex] };
             return strLongHeight;
+        }
+        private static double ParseHeight(string s)
+        {
+            double d;
+            return Double.TryParse(s, out d) ? d : Double.MinValue;
         }
         /// <summary>
         /// 获取建筑面积数值
@@ -343,11 +350,11 @@ namespace MeldaVel
             #region 依据指定来进行排序，从上开始，从左开始
             if (strSortBy == "X")
             {
-                listTextPos.Sort((a, b) => { return a.Position.X <= b.Position.X ? -1 : 1; });
+                listTextPos.Sort((a, b) => { return a.Position.X.CompareTo(b.Position.X); });
             }
             else if (strSortBy == "Y")
             {
-                listTextPos.Sort((a, b) => { return a.Position.Y >= b.Position.Y ? -1 : 1; });
+                listTextPos.Sort((a, b) => { return b.Position.Y.CompareTo(a.Position.Y); });
             }
             #endregion
             //得到所有数据
@@ -477,7 +484,7 @@ namespace MeldaVel
                     listFactory_DesignInfo.Add(new CCoutInfo
                     {
                         index = listFactory_DesignInfo.Count + 1,
-                        name = "设计抗震设防烈度",
+                        name = "安全等级",
                         content = content,
                         State = content != "" ? "1" : "0"
                     });
@@ -702,6 +709,7 @@ namespace MeldaVel
             double dbMaxHeight = 0;
             double dbMinHeight = 0;
             dbMaxHeight = textNumTitile.Bounds.Value.MinPoint.Y - 1;
+            if (textNumbers.Count == 0) return;
             dbMinHeight = textNumbers.Last().Bounds.Value.MinPoint.Y - 2;
             double dbTextHight = textNumTitile.Bounds.Value.MaxPoint.Y - textNumTitile.Bounds.Value.MinPoint.Y;
             Point3d ltPos = textNumTitile.Bounds.Value.MinPoint;
@@ -719,6 +727,7 @@ namespace MeldaVel
 
             //可能含有合计项，小于一个合计的高度使用
             DBText textHeji = null;
+            if (listTextFactory.Count == 0) return;
             double dbMinHeightEx = listTextFactory.Last().Bounds.Value.MinPoint.Y - 1;
             if (GetHejiText(dbTextHight, dbLeft, dbRight, dbMinHeightEx, dbMinHeight, listTexts, ref textHeji))
             {
