@@ -297,9 +297,10 @@ namespace RedactionManager.UI.CheckTable
             List<CCoutInfo> listN = new List<CCoutInfo>();
             if (totalData.listFactory_DesignInfo != null && totalData.listFactory_DesignInfo.Count > 0)
             {
+                List<CCoutInfo> rest = totalData.listFactory_DesignInfo.ToList();
                 foreach (string name in nameList)
                 {
-                    CCoutInfo c = totalData.listFactory_DesignInfo.Find(x => x.name == name);
+                    CCoutInfo c = rest.Find(x => x.name == name);
                     if (c == null)
                     {
                         c = new CCoutInfo();
@@ -309,14 +310,14 @@ namespace RedactionManager.UI.CheckTable
                     }
                     else
                     {
-                        totalData.listFactory_DesignInfo.Remove(c);
+                        rest.Remove(c);
                     }
                     c.index = nameList.IndexOf(name) + 1;
                     listN.Add(c);
                 }
                 this.grid_FactoryArea.ItemsSource = listN;
                 check.FactoryAreaAllCount = totalData.listFactory_DesignInfo.Count.ToString();
-                check.FactoryAreaWrongCount = "0";
+                check.FactoryAreaWrongCount = listN.Count(x => x.State == "0").ToString();
             }
             else
             {
@@ -552,8 +553,7 @@ namespace RedactionManager.UI.CheckTable
 
         protected override void OnClosing(CancelEventArgs e)
         {
-            e.Cancel = true;
-            this.Hide();
+            base.OnClosing(e);
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
@@ -797,10 +797,16 @@ namespace RedactionManager.UI.CheckTable
                     elements.Add(pipePanel);
                 if (wellPanel.Visibility == Visibility.Visible)
                     elements.Add(wellPanel);
+                if (PipeDesignInfoPanel.Visibility == Visibility.Visible)
+                    elements.Add(PipeDesignInfoPanel);
                 if (PipelineDepthPanel.Visibility == Visibility.Visible)
                     elements.Add(PipelineDepthPanel);
                 if (CrossPipelineDepthPanel.Visibility == Visibility.Visible)
                     elements.Add(CrossPipelineDepthPanel);
+                if (PipeStatisticsPanel.Visibility == Visibility.Visible)
+                    elements.Add(PipeStatisticsPanel);
+                if (Factory_BuildingInfoPanel.Visibility == Visibility.Visible)
+                    elements.Add(Factory_BuildingInfoPanel);
                 if (LandRedlinePanel.Visibility == Visibility.Visible)
                     elements.Add(LandRedlinePanel);
                 if (SiteLevelPanel.Visibility == Visibility.Visible)
