@@ -90,6 +90,8 @@ namespace MeldaVel
                     int ix1 = strText.IndexOf("，", ix);
                     if (ix1 < 0)
                         ix1 = strText.IndexOf(".", ix);
+                    if (ix1 < 0)
+                        ix1 = strText.Length;
                     string strValue = strText.Substring(ixend, ix1 - ixend);
                     dict.Add(sResult, strValue);
                 }
@@ -118,7 +120,7 @@ namespace MeldaVel
                     listValue = GetTextInEdge("PUB_TAB", pointscrossing, "Y");
             }
             List<string> tempList = new List<string>(listValue);
-            tempList.Sort((a, b) => (double.Parse(a) >= double.Parse(b)) ? -1 : 1);
+            tempList.Sort((a, b) => double.Parse(b).CompareTo(double.Parse(a)));
 
             var ix = listValue.IndexOf(tempList[0]);
             List<string> listResult = new List<string>() { listName[ix], listValue[ix] };
@@ -129,7 +131,11 @@ namespace MeldaVel
         public string GetBuildingArea(string strTable, string strContent, string sTextLayer, string sPLineLayer)
         {
             var pText = GetTargerText(sTextLayer, strTable, strContent);
+            if (pText == null)
+                return string.Empty;
             var pList = GetNearrestLine(sPLineLayer, pText, 1);
+            if (pList[0] == null || pList[1] == null)
+                return string.Empty;
 
             var ptOutRight = new Point3dCollection(new Point3d[] { pList[0].StartPoint, pList[0].EndPoint, pList[1].EndPoint, pList[1].StartPoint });
             var pListString = GetTextInEdge("PUB_TAB", ptOutRight, "X");
@@ -303,11 +309,11 @@ namespace MeldaVel
 
             if (strSortBy == "X")
             {
-                listText.Sort((a, b) => (a.Position.X <= b.Position.X) ? -1 : 1);
+                listText.Sort((a, b) => a.Position.X.CompareTo(b.Position.X));
             }
             else if (strSortBy == "Y")
             {
-                listText.Sort((a, b) => (a.Position.Y >= b.Position.Y) ? -1 : 1);
+                listText.Sort((a, b) => b.Position.Y.CompareTo(a.Position.Y));
             }
             foreach (DBText pText in listText)
             {
@@ -560,12 +566,12 @@ namespace MeldaVel
                         list.Add(new CFactoryInfo() { Name = strResult[0], ValueNumber = strResult[1] });
 
                         var pText = GetTextContain("PUB_TEXT", "主体结构安全");
-                        Dictionary<string, string> sss = SplitText(pText);
+                        Dictionary<string, string> sss = pText == null ? new Dictionary<string, string>() : SplitText(pText);
                         foreach (var item in sss)
                         {
                             list.Add(new CFactoryInfo() { Name = item.Key, ValueNumber = item.Value });
                         }
-                        trans.Commit();
+                        trans.Abort();
                     }
                 }
 
