@@ -73,6 +73,8 @@ namespace MeldaVel
             foreach (string strContent in strListContent)
             {
                 DBText nameFindText = GetTargerText(sTextLayer, strTable, strContent);
+                if (nameFindText == null)
+                    return new List<string>();
                 List<Curve> listPline = GetNearrestLine(sPLineLayer, nameFindText, 1);
                 List<Curve> listPline2 = GetNearrestLine(sPLineLayer, nameFindText, 2);
                 Point3d dLeftUpper = listPline[1].GetClosestPointTo(listPline2[0].StartPoint, false);
@@ -86,7 +88,7 @@ namespace MeldaVel
             List<string> sortBuildHeight = new List<string>(listBuildingHeight);
             sortBuildHeight.Sort(delegate (string a, string b)
             {
-                return double.Parse(a) >= double.Parse(b) ? -1 : 1;
+                return double.Parse(b).CompareTo(double.Parse(a));
             }
             );
             int index = listBuildingHeight.IndexOf(sortBuildHeight[0]);
@@ -103,6 +105,8 @@ namespace MeldaVel
             if (nameFindText == null)
                 return "";
             List<Curve> listPline = GetNearrestLine(sPLineLayer, nameFindText, 1);
+            if (listPline[0] == null || listPline[1] == null)
+                return "";
             Point3dCollection pts = new Point3dCollection(new Point3d[4] { listPline[0].StartPoint, listPline[0].EndPoint, listPline[1].EndPoint, listPline[1].StartPoint });
             List<string> listBuildingName = GetTextInEdge("PUB_TAB", pts, "X");
             return GetNextString(listBuildingName, strContent);
@@ -234,7 +238,7 @@ namespace MeldaVel
             {
                 listDBTextTmp.Sort(delegate (DBText a, DBText b)
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 }
                );
             }
@@ -242,7 +246,7 @@ namespace MeldaVel
             {
                 listDBTextTmp.Sort(delegate (DBText a, DBText b)
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 }
                );
             }
@@ -335,7 +339,7 @@ namespace MeldaVel
         {
             //关于图层涉及图层有： “平面图标注” 图层上；标注类型为DIMENSION
             System.Globalization.CultureInfo cInfo = new System.Globalization.CultureInfo("en-US");
-            TypedValue[] acTypValAr = new TypedValue[2] { new TypedValue((int)DxfCode.Subclass, "DIMENSION"), new TypedValue((int)DxfCode.LayerName, "平面图标注") };
+            TypedValue[] acTypValAr = new TypedValue[2] { new TypedValue((int)DxfCode.Start, "DIMENSION"), new TypedValue((int)DxfCode.LayerName, "平面图标注") };
             SelectionFilter acSelFtrAll = new SelectionFilter(acTypValAr);
             var ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
             PromptSelectionResult acSSPromptAll = ed.SelectAll(acSelFtrAll);
@@ -536,14 +540,14 @@ namespace MeldaVel
                     if (a == null || b == null)
                         return -1;
 
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 }
                );
                 listColumnContent.Sort(delegate (DBText a, DBText b)
                 {
                     if (a == null || b == null)
                         return -1;
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 }
                );
                 //获取到项目的具体行数
