@@ -127,6 +127,7 @@ namespace MeldaVel
             {
                 string strItem = strListContent[i];
                 DBText pText = GetTargerText(sTextLayer, strTable, strItem);
+                if (pText == null) continue;
                 var strLineX = GetNearrestLine(sPLineLayer, pText, 1);
                 var strLineY = GetNearrestLine(sPLineLayer, pText, 2);
                 Point3d pointCrossingL = strLineX[1].GetClosestPointTo(strLineY[0].StartPoint, false);    //表格的左边的线
@@ -141,14 +142,24 @@ namespace MeldaVel
             List<string> strListSort = new List<string>(strList);
             strListSort.Sort(delegate(string a, string b)
             {
-                return double.Parse(a) >= double.Parse(b) ? -1 : 1;
+                return ParseSortValue(b).CompareTo(ParseSortValue(a));
             });
 
+            if (strListSort.Count == 0) return new List<string>();
+
             int index = strList.IndexOf(strListSort[0]);
+
+            if (index >= strTitle.Count) return new List<string>();
 
             List<string> strRes = new List<string>() { strTitle[index], strList[index] };
 
             return strRes;
+        }
+
+        private static double ParseSortValue(string s)
+        {
+            double d;
+            return double.TryParse(s, out d) ? d : double.MinValue;
         }
 
         //获取占地面积
@@ -157,6 +168,7 @@ namespace MeldaVel
             DBText pText = GetTargerText(sTextLayer, strTable, strContent);
             if (pText == null) return "";
             var strLine = GetNearrestLine(sPLineLayer, pText, 1);
+            if (strLine[0] == null || strLine[1] == null) return "";
             Point3dCollection PointsCrossing = new Point3dCollection(new Point3d[] { strLine[0].StartPoint, strLine[0].EndPoint, strLine[1].EndPoint, strLine[1].StartPoint });
             List<string> listSortByX = GetTextInEdge("PUB_TAB", PointsCrossing, "X");
             return GetNextString(listSortByX, strContent);
@@ -293,6 +305,8 @@ namespace MeldaVel
                         }
 
                     }
+                    if (pLine != null) pLine = (Curve)pLine.Clone();
+                    if (pLine2 != null) pLine2 = (Curve)pLine2.Clone();
                 }
             }
 
@@ -339,14 +353,14 @@ namespace MeldaVel
             {
                 listText.Sort(delegate(DBText a, DBText b)
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
             {
                 listText.Sort(delegate(DBText a, DBText b)
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
 
@@ -578,6 +592,8 @@ namespace MeldaVel
 
 
             double minXOfSegment = 0, maxXOfSegment = 0, minYOfSegment = 0, maxYOfSegment = 0;
+
+            if (groupedLines == null || groupedLines.Count == 0) return;
 
             var nearestGroup = LineGrouping.FindNearestGroup(pRiverSegment.Position, groupedLines);
 
@@ -1095,7 +1111,7 @@ namespace MeldaVel
 
             if (IsHaveNullDatas()) return;
 
-            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem.ToString();
+            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem == null ? "" : ComboStyleSheet.SelectedItem.ToString();
             if (CommonDeal.m_StyleSheet.Length == 0) 
             {
                 System.Windows.MessageBox.Show("未选择打印样式，无法导出！", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
