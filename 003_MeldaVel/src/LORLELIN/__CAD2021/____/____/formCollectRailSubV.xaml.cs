@@ -78,6 +78,7 @@ Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveD
             foreach (string strContent in strListContent)
             {
                 DBText pText = GetTargerText(sTextLayer, strTable, strContent);
+                if (pText == null) return new List<string>();
                 List<Curve> listLines1 = GetNearrestLine(sPLineLayer, pText, 1);
                 List<Curve> listLines2 = GetNearrestLine(sPLineLayer, pText, 2);
                 //四个位置坐标点，下面的横线的起点和重点，左面的横线和右面的横线相交
@@ -92,8 +93,10 @@ Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveD
 
             //获取最大建筑，从listArea获取最大值，再在listAreaName中找到对应的值
             List<string> listArea2 = new List<string>(listArea);
-            listArea2.Sort((a, b) => (double.Parse(a) >= double.Parse(b)) ? -1 : 1);
+            listArea2.Sort((a, b) => double.Parse(b).CompareTo(double.Parse(a)));
+            if (listArea2.Count == 0) return new List<string>();
             int index = listArea.IndexOf(listArea2[0]);
+            if (index >= listAreaName.Count) return new List<string>();
             List<string> content = new List<string>() { listAreaName[index], listArea[index] };
             return content;
         }
@@ -106,6 +109,7 @@ Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveD
             DBText pText = GetTargerText(sTextLayer, strTable, strContent);
             if (pText == null) return "";
             List<Curve> listLines = GetNearrestLine(sPLineLayer, pText, 1);
+            if (listLines[0] == null || listLines[1] == null) return "";
             Point3dCollection pts = new Point3dCollection(new Point3d[] { listLines[0].StartPoint, listLines[0].EndPoint, listLines[1].EndPoint, listLines[1].StartPoint });
             List<string> listTextString = GetTextInEdge("PUB_TAB", pts, "X");
             return GetNextString(listTextString, strContent);
@@ -284,11 +288,11 @@ Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveD
             //遍历列表得到文本
             if (strSortBy == "X")
             {
-                listTextPos.Sort((a, b) => (a.Position.X <= b.Position.X) ? -1 : 1);
+                listTextPos.Sort((a, b) => a.Position.X.CompareTo(b.Position.X));
             }
             else if (strSortBy == "Y")
             {
-                listTextPos.Sort((a, b) => (a.Position.Y >= b.Position.Y) ? -1 : 1);
+                listTextPos.Sort((a, b) => b.Position.Y.CompareTo(a.Position.Y));
             }
             foreach (DBText pText in listTextPos)
             {
@@ -312,7 +316,7 @@ Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveD
         {
             CultureInfo UsaCulture = new CultureInfo("en-US");
             TypedValue[] tvs = new TypedValue[] {
-                new TypedValue((int)DxfCode.Subclass,"DIMENSION"),
+                new TypedValue((int)DxfCode.Start,"DIMENSION"),
                 new TypedValue((int)DxfCode.LayerName,"平面图标注")
             };
             SelectionFilter sf = new SelectionFilter(tvs);
@@ -601,12 +605,12 @@ Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveD
                 listTextGrid.Sort((a, b) =>
                 {
                     if (a == null || b == null) return -1;
-                    return (a.Position.Y >= b.Position.Y) ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
                 listTextContent.Sort((a, b) =>
                 {
                     if (a == null || b == null) return -1;
-                    return (a.Position.Y >= b.Position.Y) ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
 
                 int iTemp = -1;
@@ -704,12 +708,12 @@ Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveD
                 listTextGrid.Sort((a, b) =>
                 {
                     if (a == null || b == null) return -1;
-                    return (a.Position.Y >= b.Position.Y) ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
                 listTextContent.Sort((a, b) =>
                 {
                     if (a == null || b == null) return -1;
-                    return (a.Position.Y >= b.Position.Y) ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
 
                 for (int i = 0; i < listTextGrid.Count; i++)
