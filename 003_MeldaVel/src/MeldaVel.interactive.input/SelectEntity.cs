@@ -10,7 +10,7 @@ namespace MeldaVel.interactive.input
     /// </summary>
     public static class SelectEntity
     {
-        // 返回只读打开的实体；用户取消或没选中时返回 null（调用方传入的 allowedTypes 都为 null，不按类型过滤）
+        // 返回所选实体的副本（事务结束后仍可读）；用户取消或没选中时返回 null（调用方传入的 allowedTypes 都为 null，不按类型过滤）
         public static Entity Select(string prompt, Type[] allowedTypes = null)
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
@@ -20,7 +20,7 @@ namespace MeldaVel.interactive.input
 
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
-                Entity ent = tr.GetObject(res.ObjectId, OpenMode.ForRead) as Entity;
+                Entity ent = tr.GetObject(res.ObjectId, OpenMode.ForRead).Clone() as Entity;
                 tr.Commit();
                 return ent;
             }
