@@ -495,9 +495,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e">--</param>
         protected override void OnClosing(CancelEventArgs e)
         {
-            e.Cancel = true;
-
-            this.Hide();
+            base.OnClosing(e);
         }
 
         /// <summary>
@@ -532,25 +530,36 @@ namespace RedactionManager.UI.CheckTable
         {
             var s = System.Windows.Forms.Screen.FromRectangle(new Rectangle(new System.Drawing.Point((int)Left, (int)Top), new System.Drawing.Size((int)this.Width, (int)this.Height)));
 
+            var wa = GetWorkingAreaDip(s);
+
             //WorkingArea--不包含任务栏，bounds-包含任务栏
-            if (s.WorkingArea.Width == this.Width && s.WorkingArea.Height == this.Height)
+            if (wa.Width == this.Width && wa.Height == this.Height)
             {
                 //让菜单一直适应界面
                 bool m_autoTemplateChanged = true;
-                Left = s.WorkingArea.Location.X + s.WorkingArea.Width / 12;
-                Top = s.WorkingArea.Location.Y + s.WorkingArea.Height / 12;
-                this.Width = s.WorkingArea.Width * 5 / 6;
-                this.Height = s.WorkingArea.Height * 5 / 6;
+                Left = wa.X + wa.Width / 12;
+                Top = wa.Y + wa.Height / 12;
+                this.Width = wa.Width * 5 / 6;
+                this.Height = wa.Height * 5 / 6;
                 max.Template = this.Resources["btnMax_zdh"] as System.Windows.Controls.ControlTemplate;
             }
             else
             {
-                Left = s.WorkingArea.Location.X;
-                Top = s.WorkingArea.Location.Y;
-                this.Width = s.WorkingArea.Width;
-                this.Height = s.WorkingArea.Height;
+                Left = wa.X;
+                Top = wa.Y;
+                this.Width = wa.Width;
+                this.Height = wa.Height;
                 max.Template = this.Resources["btnMax"] as System.Windows.Controls.ControlTemplate;
             }
+        }
+
+        private Rect GetWorkingAreaDip(System.Windows.Forms.Screen s)
+        {
+            var source = PresentationSource.FromVisual(this);
+            var m = source?.CompositionTarget?.TransformFromDevice ?? System.Windows.Media.Matrix.Identity;
+            var tl = m.Transform(new System.Windows.Point(s.WorkingArea.Left, s.WorkingArea.Top));
+            var br = m.Transform(new System.Windows.Point(s.WorkingArea.Right, s.WorkingArea.Bottom));
+            return new Rect(tl, br);
         }
 
         /// <summary>
