@@ -91,6 +91,15 @@ namespace MeldaVel.Tests
         }
 
         [Fact]
+        public void A_stub_number_carries_metres_that_round_to_1000_into_the_kilometres()
+        {
+            var stub = new CStubCalcInfo();
+            stub.InitStartStub("K0+000", 1000);
+            Assert.Equal("K0+250.0", stub.GetNewStub(250));
+            Assert.Equal("K1+0.0", stub.GetNewStub(999.96));
+        }
+
+        [Fact]
         public void Texts_are_read_row_by_row_from_the_top_left()
         {
             var doc = Drawing.New();

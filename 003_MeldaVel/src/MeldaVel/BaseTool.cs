@@ -149,8 +149,15 @@ namespace MeldaVel
             else
                 dblBackwardLength = (dStartSecond - dblOffsetDist) / 1000;
 
-            string strYF = (Math.Truncate(dblBackwardLength) + dStartFirst).ToString(sFormat1, (IFormatProvider)enUS);
-            string strHD = ((dblBackwardLength - Math.Truncate(dblBackwardLength)) * 1000).ToString(sFormat2, (IFormatProvider)enUS);
+            double dblKm = Math.Truncate(dblBackwardLength);
+            double dblMetre = (dblBackwardLength - dblKm) * 1000;
+            string strHD = dblMetre.ToString(sFormat2, (IFormatProvider)enUS);
+            if (Math.Abs(double.Parse(strHD, (IFormatProvider)enUS)) >= 1000)
+            {
+                dblKm += Math.Sign(dblMetre);
+                strHD = (0.0).ToString(sFormat2, (IFormatProvider)enUS);
+            }
+            string strYF = (dblKm + dStartFirst).ToString(sFormat1, (IFormatProvider)enUS);
 
             if (strHD.Contains("-"))
                 return strPreFix + strYF + strHD;
