@@ -68,6 +68,10 @@ namespace MeldaVel
                 return;
             }
 
+            if (File.Exists(otputPath))
+            {
+                File.Delete(otputPath);
+            }
             //添加目录下的所有文件到Zip包中。（有压缩层次目录）   
             ZipFile.CreateFromDirectory(projectPathName + "pipe\\", otputPath, CompressionLevel.Optimal, false);
 
@@ -1495,7 +1499,7 @@ namespace MeldaVel
                         if (type== BdbProfessionType.e_Road_V)
                         {
                             File.Delete(pathPdf);
-                            string[] filePaths = Directory.GetFiles(pathBdbFolder);
+                            string[] filePaths = Directory.GetFiles(pathBdbFolder.Length > 0 ? pathBdbFolder : pathFolder);
                             int num = filePaths.Length;
                             foreach (string path in filePaths)
                             {
@@ -1503,7 +1507,7 @@ namespace MeldaVel
                                 {
                                     continue;
                                 }
-                                string  newpath = Path.Combine(Path.GetDirectoryName(strSaveMergePathName), Path.GetFileNameWithoutExtension(path) + ".pdf");
+                                string  newpath = Path.Combine(Path.GetDirectoryName(pathPdfOk), Path.GetFileNameWithoutExtension(path) + ".pdf");
                                 if (num == 2)
                                     setLicenseToPdf(strCheckInfo, path, pathPdfOk);
                                 else
