@@ -539,13 +539,13 @@ namespace MeldaVel
                 Vector3d v2 = (l1.EndPoint - l2.StartPoint).GetNormal();
                 if (MathKit.IsEqual(v1.X, v2.X, 0.01) && MathKit.IsEqual(v1.Y, v2.Y, 0.01))
                 {
-                    ptStart = l2.StartPoint;
-                    ptEnd = l1.EndPoint;
+                    ptEnd = l2.StartPoint;
+                    ptStart = l1.EndPoint;
                 }
                 else
                 {
-                    ptStart = l1.StartPoint;
-                    ptEnd = l2.EndPoint;
+                    ptEnd = l1.StartPoint;
+                    ptStart = l2.EndPoint;
                 }
             }
 
@@ -555,7 +555,7 @@ namespace MeldaVel
             {
                 double dblLenNeed = 0, dblLenDiameterH = 0, dblLenDiameterE = 0;
                 string sValue;
-                if (GetNearrestMText(lb, listText, out sText, out sValue))
+                if (GetNearrestMText(lb, listText, out sText, out sValue) && sText.Length >= 2 && sValue.Length >= 2)
                 {
                     sText = sText.Substring(2);
                     sValue = sValue.Substring(2);
@@ -697,7 +697,7 @@ namespace MeldaVel
 
             var acEd = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
             var acTypValAr = new TypedValue[] {
-                                                  new TypedValue((int)DxfCode.Subclass, "DIMENSION"),
+                                                  new TypedValue((int)DxfCode.Start, "DIMENSION"),
                                                   new TypedValue((int)DxfCode.LayerName, "0"),
                                               };
             var acSelFtrNext = new SelectionFilter(acTypValAr);
@@ -927,7 +927,7 @@ namespace MeldaVel
                                 double dblDist2 = MathKit.GetDisFromPointToLine(ln.StartPoint, ln.EndPoint, pt);
                                 if (dblDist2 > 0.01)
                                 {
-                                    dblYDepth = dblDist2;
+                                    dblYDepth = dblDist2 / dblYScale;
                                     break;
                                 }
                             }
@@ -1021,7 +1021,7 @@ namespace MeldaVel
 
             ObjectId[] ids = acSSPromptNext.Value.GetObjectIds();
 
-            Autodesk.AutoCAD.ApplicationServices.DocumentLock docLock = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.LockDocument();
+            using (Autodesk.AutoCAD.ApplicationServices.DocumentLock docLock = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.LockDocument())
             using (Transaction myT = acadDb.TransactionManager.StartTransaction())
             {
                 List<MText> listCompress = GetMText(sLayerText);
@@ -1049,7 +1049,6 @@ namespace MeldaVel
 
                 myT.Commit();
             }
-            docLock.Dispose();
         }
 
         private void Window_Closed(object sender, EventArgs e)
