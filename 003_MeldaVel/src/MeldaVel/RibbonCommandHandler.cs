@@ -21,7 +21,8 @@ namespace DeliverySaveRibbon
                 if(button.CommandParameter != null)
                 {
                     Autodesk.AutoCAD.ApplicationServices.Document doc = Application.DocumentManager.MdiActiveDocument;
-                    doc.SendStringToExecute(button.CommandParameter.ToString(), true, false, false);
+                    if(doc != null)
+                        doc.SendStringToExecute(button.CommandParameter.ToString(), true, false, false);
                 }
             }
         }
