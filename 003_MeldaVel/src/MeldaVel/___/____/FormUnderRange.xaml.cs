@@ -134,6 +134,8 @@ namespace MeldaVel
             foreach (string strContent in strListContent)
             {
                 var textTitle = GetTargerText(sTextLayer, strTable, strContent);
+                if (textTitle == null)
+                    return new List<string>();
                 //计算出长度和宽度的边界，水平方向是长度，竖直方向是宽度；因为长度方向上的文字比较少，所以只需要寻找外边界的两条线
                 List<Curve> listBoundPl = GetNearrestLine(sPLineLayer, textTitle, 1);
                 List<Curve> listLine = GetNearrestLine(sPLineLayer, textTitle, 2);
@@ -148,7 +150,7 @@ namespace MeldaVel
             }
 
             List<string> copyList = new List<string>(listHeight);
-            copyList.Sort((a, b) => { return double.Parse(a) >= double.Parse(b) ? -1 : 1; });
+            copyList.Sort((a, b) => { return double.Parse(b).CompareTo(double.Parse(a)); });
             int iHeightIndex = listHeight.IndexOf(copyList[0]);
             List<string> ret = new List<string>() { listName[iHeightIndex], listHeight[iHeightIndex] };
             return ret;
@@ -337,11 +339,11 @@ namespace MeldaVel
             }
             if (strSortBy == "X")
             {
-                listLines.Sort(delegate (DBText a, DBText b) { return a.Position.X <= b.Position.X ? -1 : 1; });
+                listLines.Sort(delegate (DBText a, DBText b) { return a.Position.X.CompareTo(b.Position.X); });
             }
             else if (strSortBy == "Y")
             {
-                listLines.Sort(delegate (DBText a, DBText b) { return a.Position.Y >= b.Position.Y ? -1 : 1; });
+                listLines.Sort(delegate (DBText a, DBText b) { return b.Position.Y.CompareTo(a.Position.Y); });
             }
 
             foreach (DBText line in listLines)
@@ -892,6 +894,8 @@ namespace MeldaVel
                     textNumNext = CommonDeal.GetInteractText(textXPos, listTextPosInSpaceTmp, 0);
                 }
 
+                if (textNumNext.Count == 0)
+                    continue;
                 dMaxY = texNum.Bounds.Value.MinPoint.Y - 1;
                 dMinY = textNumNext.Last().Bounds.Value.MinPoint.Y - 1;
 
