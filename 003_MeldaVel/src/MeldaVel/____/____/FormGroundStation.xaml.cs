@@ -127,6 +127,7 @@ namespace MeldaVel
             foreach (string sContent in strListContent)
             {
                 DBText pfText = GetTargerText(sTextLayer, strTable, sContent);
+                if (pfText == null) return new List<string>();
                 List<Curve> listRightLines = GetNearrestLine(sPLineLayer, pfText, 1);
                 List<Curve> listBottomLines = GetNearrestLine(sPLineLayer, pfText, 2);
 
@@ -148,7 +149,7 @@ namespace MeldaVel
             List<string> listD = new List<string>(listBuildingData2);
             listD.Sort((a, b) =>
             {
-                return double.Parse(a) >= double.Parse(b) ? -1 : 1;
+                return double.Parse(b).CompareTo(double.Parse(a));
             });
             int iPos = listBuildingData2.IndexOf(listD[0]);
             List<string> list = new List<string> { listBuildingData1[iPos], listBuildingData2[iPos] };
@@ -169,6 +170,7 @@ namespace MeldaVel
 
             //最临近的线
             List<Curve> listNearLines = GetNearrestLine(sPLineLayer, pfText, 1);
+            if (listNearLines[0] == null || listNearLines[1] == null) return "";
 
             //获取关键文字所在的区域
             Point3dCollection pts = new Point3dCollection(new Point3d[]{listNearLines[0].StartPoint,listNearLines[0].EndPoint,
@@ -313,6 +315,8 @@ namespace MeldaVel
                             }
                         }
                     }
+                    pCurve1 = pCurve1 == null ? null : (Curve)pCurve1.Clone();
+                    pCurve2 = pCurve2 == null ? null : (Curve)pCurve2.Clone();
                 }
             }
 
@@ -356,7 +360,7 @@ namespace MeldaVel
                 //按X排序
                 listText.Sort((a, b) =>
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
@@ -364,7 +368,7 @@ namespace MeldaVel
                 //按Y排序
                 listText.Sort((a, b) =>
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
 
@@ -399,7 +403,7 @@ namespace MeldaVel
             //重新选择标注
             TypedValue[] tvs = new TypedValue[]
              {
-              new TypedValue((int)DxfCode.Subclass, "DIMENSION"),
+              new TypedValue((int)DxfCode.Start, "DIMENSION"),
                new TypedValue((int)DxfCode.LayerName, "平面图标注")
              };
             SelectionFilter filter = new SelectionFilter(tvs);
@@ -697,6 +701,8 @@ namespace MeldaVel
                     }
                    
                 }
+                if (listText35.Count == 0)
+                    return;
                 range_y_up = title_row1.Bounds.Value.MinPoint.Y - 1;
                 range_y_down = listText35.Last().Bounds.Value.MinPoint.Y - 2;
 
@@ -826,7 +832,7 @@ namespace MeldaVel
 
                         CircularArc2d arcSeg = Pl.GetArcSegment2dAt(i);
                         Point2d ptStart = Pl.GetPoint2dAt(i);
-                        Point2d ptEnd = Pl.GetPoint2dAt(i + 1);
+                        Point2d ptEnd = Pl.GetPoint2dAt((i + 1) % iVertextCount);
                         Point2d ptMid = CommonDeal.CalculatePolylineArcMidpoint(arcSeg, ptStart, ptEnd);
                         ptDst = CommonDeal.TransMovePointbyViewPort_2d(m_vp, ptMid);
                         listGroundStation_PointInfo.Add(new CPointInfo
@@ -901,7 +907,7 @@ namespace MeldaVel
             CommonDeal.CollectTextInRange(range_x_left, range_x_right, range_y_up, range_y_down, listDBTextRangeX, listDBTextRangeXY);
             listDBTextRangeXY.Sort((a, b) =>
             {
-                return a.Position.Y >= b.Position.Y ? -1 : 1;
+                return b.Position.Y.CompareTo(a.Position.Y);
             });
 
             //X坐标列
@@ -1289,7 +1295,7 @@ namespace MeldaVel
                 if (distance < 0)
                 {
                     cou++;
-                    if (listDBTextAll2B.Count == 20)
+                    if (cou == 20)
                         return;
                     continue;
                 }
