@@ -112,7 +112,7 @@ namespace MeldaVel
             }
 
             List<string> listSorted = new List<string>(listHeight);
-            listSorted.Sort((a, b) => double.Parse(a) >= double.Parse(b) ? -1 : 1);
+            listSorted.Sort((a, b) => double.Parse(b).CompareTo(double.Parse(a)));
             int index = listHeight.IndexOf(listSorted[0]);
             return new List<string>() { listName[index], listHeight[index] };
         }
@@ -264,11 +264,11 @@ namespace MeldaVel
 
             if (strSortBy == "X")
             {
-                listText.Sort((a, b) => a.Position.X <= b.Position.X ? -1 : 1);
+                listText.Sort((a, b) => a.Position.X.CompareTo(b.Position.X));
             }
             else if (strSortBy == "Y")
             {
-                listText.Sort((a, b) => a.Position.Y >= b.Position.Y ? -1 : 1);
+                listText.Sort((a, b) => b.Position.Y.CompareTo(a.Position.Y));
             }
 
             foreach (DBText text in listText)
@@ -292,7 +292,7 @@ namespace MeldaVel
         {
             TypedValue[] values = new TypedValue[]
             {
-                new TypedValue((int)DxfCode.Subclass, "DIMENSION"),
+                new TypedValue((int)DxfCode.Start, "DIMENSION"),
                 new TypedValue((int)DxfCode.LayerName, "平面图标注")
             };
             SelectionFilter filter = new SelectionFilter(values);
@@ -701,6 +701,8 @@ namespace MeldaVel
             Point3d ptMax = textX.Bounds.Value.MaxPoint;
             double dWidth = ptMax.X - ptMin.X;
             List<DBText> listX = GetInteractText(textX, listTextPos, dWidth, 0);
+            if (listX.Count == 0)
+                return;
             double dTop = textX.Bounds.Value.MinPoint.Y - 1;
             double dBottom = listX.Last().Bounds.Value.MinPoint.Y - 1;
             double dLeft = 0;
