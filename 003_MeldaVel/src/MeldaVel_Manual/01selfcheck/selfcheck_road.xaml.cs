@@ -106,7 +106,7 @@ namespace RedactionManager.UI.CheckTable {
                 grid_summary_RoadBase.ItemsSource = cCoutInfosSummaryData;
                 grid_RoadBase.ItemsSource = cCoutInfosListData;
                 check.RoadBaseAllCount = cCoutInfosListData.Count.ToString();
-                check.RoadBaseWrongCount = "0";
+                check.RoadBaseWrongCount = cCoutInfosListData.Count(x => x.State == "0").ToString();
             } else
                 RoadBasePanelBorder.Visibility = Visibility.Hidden;
         }
@@ -245,7 +245,7 @@ namespace RedactionManager.UI.CheckTable {
                 grid_summary_RoadAttatch.ItemsSource = cCoutInfosSummaryData;
                 grid_RoadAttatch.ItemsSource = cCoutInfosListData;
                 check.RoadAttatchAllCount = cCoutInfosListData.Count.ToString();
-                check.RoadAttatchWrongCount = "0";
+                check.RoadAttatchWrongCount = cCoutInfosListData.Count(x => x.State == "0").ToString();
             } else
                 RoadAttatchPanelBorder.Visibility = Visibility.Hidden;
         }
@@ -450,7 +450,7 @@ namespace RedactionManager.UI.CheckTable {
                 grid_summary_HighRoadBase.ItemsSource = cCoutInfosSummaryData;
                 grid_HighRoadBase.ItemsSource = cCoutInfosListData;
                 check.HighRoadBaseAllCount = cCoutInfosListData.Count.ToString();
-                check.HighRoadBaseWrongCount = "0";
+                check.HighRoadBaseWrongCount = cCoutInfosListData.Count(x => x.State == "0").ToString();
             } else
                 HighRoadBasePanelBorder.Visibility = Visibility.Hidden;
         }
@@ -566,7 +566,7 @@ namespace RedactionManager.UI.CheckTable {
                 grid_summary_HighRoadAttatch.ItemsSource = cCoutInfosSummaryData;
                 grid_HighRoadAttatch.ItemsSource = cCoutInfosListData;
                 check.HighRoadAttatchAllCount = cCoutInfosListData.Count.ToString();
-                check.HighRoadAttatchWrongCount = "0";
+                check.HighRoadAttatchWrongCount = cCoutInfosListData.Count(x => x.State == "0").ToString();
             } else
                 HighRoadAttatchPanelBorder.Visibility = Visibility.Hidden;
         }
@@ -665,8 +665,7 @@ namespace RedactionManager.UI.CheckTable {
         }
 
         protected override void OnClosing(CancelEventArgs e) {
-            e.Cancel = true;
-            Hide();
+            base.OnClosing(e);
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e) {
