@@ -130,14 +130,14 @@ namespace DeliverySaveRibbon
         {
             get
             {
-                lineBtn = new RibbonButtonEX("输出BDB", Autodesk.Windows.RibbonItemSize.Large, Orientation.Vertical, "R1Ga1DataGet");
+                lineBtn = new RibbonButtonEX("输出BDB", Autodesk.Windows.RibbonItemSize.Large, Orientation.Vertical, "R1PipePlanOutPutBdb");
                 lineBtn.SetImg(CurPaht.curPaht + @"Images\szpdf.PNG");
                 #region 设置提示信息
 
                 Autodesk.Windows.RibbonToolTip toolTip = new Autodesk.Windows.RibbonToolTip();
                 toolTip.Title = "输出BDB";
                 toolTip.Content = "输出BDB";
-                toolTip.Command = "R1Ga1DataGet";
+                toolTip.Command = "R1PipePlanOutPutBdb";
                 toolTip.ExpandedContent = "";
                 System.Windows.Media.Imaging.BitmapImage bitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri(CurPaht.curPaht + @"Images\szpdf.PNG", UriKind.Absolute));
                 toolTip.ExpandedImage = bitmap;
@@ -388,14 +388,14 @@ namespace DeliverySaveRibbon
         {
             get
             {
-                lineBtn = new RibbonButtonEX("输出BDB", Autodesk.Windows.RibbonItemSize.Large, Orientation.Vertical, "R1Ga1DataGet");
+                lineBtn = new RibbonButtonEX("输出BDB", Autodesk.Windows.RibbonItemSize.Large, Orientation.Vertical, "GalerryOutPutBdb");
                 lineBtn.SetImg(CurPaht.curPaht + @"Images\szpdf.PNG");
                 #region 设置提示信息
 
                 Autodesk.Windows.RibbonToolTip toolTip = new Autodesk.Windows.RibbonToolTip();
                 toolTip.Title = "输出BDB";
                 toolTip.Content = "输出BDB";
-                toolTip.Command = "R1Ga1DataGet";
+                toolTip.Command = "GalerryOutPutBdb";
                 toolTip.ExpandedContent = "";
                 System.Windows.Media.Imaging.BitmapImage bitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri(CurPaht.curPaht + @"Images\szpdf.PNG", UriKind.Absolute));
                 toolTip.ExpandedImage = bitmap;
