@@ -170,7 +170,7 @@ namespace RedactionManager.UI.CheckTable
                 grid_Gaojia_MainInfo.ItemsSource = ListData2;
 
                 check.Gaojia_MainInfoAllCount = ListData2.Count.ToString();
-                check.Gaojia_MainInfoWrongCount = "0";
+                check.Gaojia_MainInfoWrongCount = ListData2.Count(x => x.State == "0").ToString();
             }
             else
             {
@@ -492,8 +492,7 @@ namespace RedactionManager.UI.CheckTable
         }
         protected override void OnClosing(CancelEventArgs e)
         {
-            e.Cancel = true;
-            Hide();
+            base.OnClosing(e);
         }
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
