@@ -182,7 +182,7 @@ namespace MeldaVel
                     }
                 }
             }
-            if (dRightX > dLeftX)
+            if (dblLeftDist < 999999 && dblRightDist < 999999 && dRightX > dLeftX)
             {
                 return true;
             }
@@ -244,7 +244,7 @@ namespace MeldaVel
                     }
                 }
             }
-            if (dRightX > dLeftX)
+            if (dblLeftDist < 999999 && dblRightDist < 999999 && dRightX > dLeftX)
             {
                 return true;
             }
@@ -313,7 +313,7 @@ namespace MeldaVel
                     }
                 }
             }
-            if (dDown < dUp)
+            if (dblUpDist < 999999 && dblDownDist < 999999 && dDown < dUp)
             {
                 return true;
             }
@@ -368,7 +368,7 @@ namespace MeldaVel
                     }
                 }
             }
-            if (dDown < dUp)
+            if (dblUpDist < 999999 && dblDownDist < 999999 && dDown < dUp)
             {
                 return true;
             }
