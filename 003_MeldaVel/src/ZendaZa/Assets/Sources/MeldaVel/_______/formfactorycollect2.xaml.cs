@@ -172,6 +172,8 @@ namespace MeldaVel
                     int nSplit = sText.IndexOf("，", nPos);
                     if (nSplit < 0)
                         nSplit = sText.IndexOf(".", nPos);
+                    if (nSplit < 0)
+                        nSplit = sText.Length;
                     string sCetification = sText.Substring(ListPos, nSplit - ListPos);
                     dicText.Add(sTemp, sCetification);
                 }
@@ -202,7 +204,7 @@ namespace MeldaVel
                 }
             }
             List<string> listOneHeightSort = new List<string>(listOneHeight);
-            listOneHeightSort.Sort(delegate(string a, string b) { return double.Parse(a) >= double.Parse(b) ? -1 : 1; });
+            listOneHeightSort.Sort(delegate(string a, string b) { return double.Parse(b).CompareTo(double.Parse(a)); });
             int iPos = listOneHeight.IndexOf(listOneHeightSort[0]);
             List<string> sTemp = new List<string>() { listOneName[iPos], listOneHeight[iPos] };
             return sTemp;
@@ -372,11 +374,11 @@ namespace MeldaVel
             #region 排序
             if (strSortBy == "X")
             {
-                listType3DBText.Sort(delegate(DBText a, DBText b) { return a.Position.X <= b.Position.X ? -1 : 1; });
+                listType3DBText.Sort(delegate(DBText a, DBText b) { return a.Position.X.CompareTo(b.Position.X); });
             }
             else if (strSortBy == "Y")
             {
-                listType3DBText.Sort(delegate(DBText a, DBText b) { return a.Position.Y >= b.Position.Y ? -1 : 1; });
+                listType3DBText.Sort(delegate(DBText a, DBText b) { return b.Position.Y.CompareTo(a.Position.Y); });
             }
             #endregion 排序
 
