@@ -508,13 +508,13 @@ namespace MeldaVel
                 Vector3d loc2 = (l1.EndPoint - l2.StartPoint).GetNormal();
                 if (MeldaVel.interactive.input.MathKit.IsEqual(loc.X, loc2.X, 0.01) && MeldaVel.interactive.input.MathKit.IsEqual(loc.Y, loc2.Y, 0.01))
                 {
-                    pt1 = l1.EndPoint;
-                    pt2 = l2.StartPoint;
+                    pt2 = l1.EndPoint;
+                    pt1 = l2.StartPoint;
                 }
                 else
                 {
-                    pt1 = l2.EndPoint;
-                    pt2 = l1.StartPoint;
+                    pt2 = l2.EndPoint;
+                    pt1 = l1.StartPoint;
                 }
             }
 
@@ -524,7 +524,7 @@ namespace MeldaVel
             {
                 string sTextLength = "";
                 double dblLen2 = 0;
-                if (GetNearrestMText(item, listText, out sTextDiameter, out sTextLength))
+                if (GetNearrestMText(item, listText, out sTextDiameter, out sTextLength) && sTextDiameter.Length >= 2 && sTextLength.Length >= 2)
                 {
                     sTextDiameter = sTextDiameter.Substring(2);
                     string sLen2 = sTextLength.Substring(2);
@@ -675,26 +675,17 @@ namespace MeldaVel
                 ListText1.Sort((a,b)=> {
                     if (a == null || b == null)
                         return -1;
-                    if (a.Position.Y >= b.Position.Y)
-                        return -1;
-                    else
-                        return 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
                 ListText2.Sort((a, b) => {
                     if (a == null || b == null)
                         return -1;
-                    if (a.Position.Y >= b.Position.Y)
-                        return -1;
-                    else
-                        return 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
                 ListText3.Sort((a, b) => {
                     if (a == null || b == null)
                         return -1;
-                    if (a.Position.Y >= b.Position.Y)
-                        return -1;
-                    else
-                        return 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
 
                 int nIndex= -1;
