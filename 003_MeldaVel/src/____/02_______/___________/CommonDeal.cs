@@ -50,6 +50,8 @@ namespace MeldaVel
                          new TypedValue( (int)DxfCode.Operator, "or>"),
                          new TypedValue( (int)DxfCode.Operator, "and>")
              };
+                if (sLayoutName.Length > 0)
+                    acTypValAr = acTypValAr.Concat(new[] { new TypedValue((int)DxfCode.LayoutName, sLayoutName) }).ToArray();
             }
 
             SelectionFilter sf = new SelectionFilter(acTypValAr);
@@ -126,6 +128,8 @@ namespace MeldaVel
                     // 布局过滤
                     new TypedValue((int)DxfCode.LayoutName,sLayoutName)
                  };
+            if (sLayoutName.Length == 0)
+                acTypValAr = acTypValAr.Take(2).ToArray();
 
             SelectionFilter sf = new SelectionFilter(acTypValAr);
 
@@ -149,10 +153,16 @@ namespace MeldaVel
 
             ObjectId[] objectIds = psr.Value.GetObjectIds();
 
-            for (int i = 0; i < objectIds.Length; i++)
+            Database db = Application.DocumentManager.MdiActiveDocument.Database;
+            using (var tr = db.TransactionManager.StartTransaction())
             {
-                Polyline2d item = (Polyline2d)objectIds[i].GetObject(OpenMode.ForRead);
-                listPLine.Add(item);
+                for (int i = 0; i < objectIds.Length; i++)
+                {
+                    Polyline2d item = tr.GetObject(objectIds[i], OpenMode.ForRead) as Polyline2d;
+                    if (item != null)
+                        listPLine.Add(item);
+                }
+                tr.Commit();
             }
 
             return listPLine;
@@ -475,7 +485,7 @@ namespace MeldaVel
             }
 
             var handleSet2 = new HashSet<Handle>(list.Select(t => t.Handle));
-            listText = listText.Where(t => !handleSet2.Contains(t.Handle)).ToList();
+            listText.RemoveAll(t => handleSet2.Contains(t.Handle));
 
             return str;
         }
