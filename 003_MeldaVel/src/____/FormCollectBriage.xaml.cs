@@ -582,13 +582,13 @@ namespace MeldaVel
                 //首尾相连
                 if (MathKit.IsEqual(geVector.X, geVector2.X, 0.01) && MathKit.IsEqual(geVector.Y, geVector2.Y, 0.01))
                 {
-                    endNodePosition = plone.EndPoint;//始点到行进点
-                    startNodePosition = ptwo.StartPoint;
+                    startNodePosition = plone.EndPoint;//始点到行进点
+                    endNodePosition = ptwo.StartPoint;
                 }
                 else//尾首相连
                 {
-                    endNodePosition = ptwo.EndPoint;//始点到行进点
-                    startNodePosition = plone.StartPoint;
+                    startNodePosition = ptwo.EndPoint;//始点到行进点
+                    endNodePosition = plone.StartPoint;
                 }
             }
             double dblSumLength = 0;
@@ -601,7 +601,7 @@ namespace MeldaVel
                 double dblSegemantDist = 0;
                 //取最近的文字
                 string str;
-                if (GetNearrestMText(pl, listText, out sTextDiameter, out str))
+                if (GetNearrestMText(pl, listText, out sTextDiameter, out str) && sTextDiameter.Length > 0)
                 {
                     sTextDiameter = sTextDiameter.Substring(2);
                     str = str.Substring(2);
@@ -664,7 +664,7 @@ namespace MeldaVel
             //获取平面图标注
             TypedValue[] acTypValAr1 = new TypedValue[]
                 {
-                    new TypedValue((int)DxfCode.Subclass , "DIMENSION"),
+                    new TypedValue((int)DxfCode.Start , "DIMENSION"),
                     new TypedValue((int)DxfCode.LayerName,  "平面图标注"),
                 };
             SelectionFilter acSelFtr1 = new SelectionFilter(acTypValAr1);
