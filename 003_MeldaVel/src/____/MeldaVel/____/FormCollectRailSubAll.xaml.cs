@@ -81,8 +81,12 @@ namespace MeldaVel
             foreach (string sContent in strListContent)
             {
                 DBText dBText = GetTargerText(sTextLayer, strTable, sContent);
+                if (dBText == null)
+                    return new List<string>();
                 List<Curve> curves1 = GetNearrestLine(sPLineLayer, dBText, 1);
                 List<Curve> curves2 = GetNearrestLine(sPLineLayer, dBText, 2);
+                if (curves1[1] == null || curves2[0] == null || curves2[1] == null)
+                    return new List<string>();
                 Point3d pos1 = curves1[1].GetClosestPointTo(curves2[0].StartPoint, false);
                 Point3d pos2 = curves1[1].GetClosestPointTo(curves2[1].StartPoint, false);
                 Point3dCollection ptsCrossing = new Point3dCollection(new Point3d[] { pos1, pos2, curves2[1].EndPoint, curves2[0].EndPoint });
@@ -94,7 +98,7 @@ namespace MeldaVel
 
             //获取最高建筑物的值 
             List<string> tempList = new List<string>(listText2);
-            tempList.Sort((a, b) => double.Parse(a) >= double.Parse(b) ? -1 : 1);
+            tempList.Sort((a, b) => double.Parse(b).CompareTo(double.Parse(a)));
             int index = listText2.IndexOf(tempList[0]);
             List<string> strBuildArea = new List<string> { listText1[index], listText2[index] };
             return strBuildArea;
@@ -235,6 +239,8 @@ namespace MeldaVel
                             }
                         }
                     }
+                    curve1 = curve1 == null ? null : (Curve)curve1.Clone();
+                    curve2 = curve2 == null ? null : (Curve)curve2.Clone();
                 }
             }
             return new List<Curve> { curve1, curve2 };
@@ -266,11 +272,11 @@ namespace MeldaVel
             }
             if (strSortBy == "X")
             {
-                dBTexts.Sort((a, b) => a.Position.X <= b.Position.X ? -1 : 1);
+                dBTexts.Sort((a, b) => a.Position.X.CompareTo(b.Position.X));
             }
             else if (strSortBy == "Y")
             {
-                dBTexts.Sort((a, b) => a.Position.Y >= b.Position.Y ? -1 : 1);
+                dBTexts.Sort((a, b) => b.Position.Y.CompareTo(a.Position.Y));
             }
             foreach (DBText text in dBTexts)
             {
@@ -295,7 +301,7 @@ namespace MeldaVel
 
             //获取平剖面标注 宽度
             TypedValue[] acTypValAr1 = new TypedValue[2];
-            acTypValAr1.SetValue(new TypedValue((int)DxfCode.Subclass, "DIMENSION"), 0);
+            acTypValAr1.SetValue(new TypedValue((int)DxfCode.Start, "DIMENSION"), 0);
             acTypValAr1.SetValue(new TypedValue((int)DxfCode.LayerName, "平面图标注"), 1);
 
             SelectionFilter acFilter1 = new SelectionFilter(acTypValAr1);
@@ -527,13 +533,13 @@ namespace MeldaVel
                 {
                     if (a == null || b == null)
                         return -1;
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
                 textPosContents.Sort((a, b) =>
                 {
                     if (a == null || b == null)
                         return -1;
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
 
                 int flag = -1;
@@ -618,13 +624,13 @@ namespace MeldaVel
                 {
                     if (a == null || b == null)
                         return -1;
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
                 textPosContents2.Sort((a, b) =>
                 {
                     if (a == null || b == null)
                         return -1;
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
 
                 int flag = -1;
