@@ -165,6 +165,8 @@ namespace MeldaVel
                     int idx3 = strText.IndexOf("，", idx1);
                     if (idx3 < 0)
                         idx3 = strText.IndexOf(".", idx1);
+                    if (idx3 < 0)
+                        idx3 = strText.Length;
                     string sValue = strText.Substring(idx2, idx3-idx2);
                     pDic.Add(s, sValue);
                 }
@@ -205,7 +207,7 @@ namespace MeldaVel
             List<String> listSort = new List<string>(listCString);
             listSort.Sort(delegate(string a, string b)
             {
-                return double.Parse(a) >= double.Parse(b) ? -1 : 1;
+                return double.Parse(b).CompareTo(double.Parse(a));
                 
             });
 
@@ -462,14 +464,14 @@ namespace MeldaVel
             {
                 listNames.Sort(delegate(DBText a, DBText b)
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
             {
                 listNames.Sort(delegate(DBText a, DBText b)
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
 
@@ -792,8 +794,8 @@ namespace MeldaVel
 
                 Vector3d vector3d = listZhiguan.First().StartPoint - listZhiguan.First().EndPoint;
                 Vector2d vector2d = new Vector2d(vector3d.X, vector3d.Y);
-                double dblAngle = vector2d.GetAngleTo(Vector2d.XAxis);
-                Matrix3d mat = Matrix3d.Rotation(dblAngle, Vector3d.XAxis, ptMid);
+                double dblAngle = -Math.Atan(vector2d.Y / vector2d.X);
+                Matrix3d mat = Matrix3d.Rotation(dblAngle, Vector3d.ZAxis, ptMid);
                 Point3d ptMidTran = ptMid.TransformBy(mat);
 
                 foreach (Polyline p in listZhiguan)
@@ -1743,6 +1745,8 @@ namespace MeldaVel
                 string sLength = "";
                 string sType = "支管";
                 GetInforFromString(txtInfo.TextString, ref sDiameter, ref sLength, ref sType);
+                if (sLength.Length == 0)
+                    continue;
                 listMainPipesInfo.Add(new CPipeInfo()
                 {
                     Num = (listMainPipesInfo.Count + 1).ToString().PadLeft(2, '0'),
@@ -2106,13 +2110,13 @@ namespace MeldaVel
                 Vector3d vNormalTemp = (pFirst.EndPoint - pLast.StartPoint).GetNormal();
                 if (MathKit.IsEqual(vNormal2.X, vNormalTemp.X, 0.01) && MathKit.IsEqual(vNormal2.Y, vNormalTemp.Y, 0.01))
                 {
-                    ptEnd = pFirst.EndPoint;
-                    ptStart = pLast.StartPoint;
+                    ptStart = pFirst.EndPoint;
+                    ptEnd = pLast.StartPoint;
                 }
                 else
                 {
-                    ptEnd = pLast.EndPoint;
-                    ptStart = pFirst.StartPoint;
+                    ptStart = pLast.EndPoint;
+                    ptEnd = pFirst.StartPoint;
                 }
             }
 
@@ -2141,7 +2145,7 @@ namespace MeldaVel
                 double dblLengthTemp2 = 0.0;
 
                 //寻找管径
-                if (GetNearrestMText(p, listText, out sTextDiameter, out sText) == true)
+                if (GetNearrestMText(p, listText, out sTextDiameter, out sText) == true && sTextDiameter.Length > 0)
                 {
                     sTextDiameter = sTextDiameter.Substring(2);
                     sText = sText.Substring(2);
@@ -2261,7 +2265,7 @@ namespace MeldaVel
             //寻找文本的位置，以此来分别定义上下范围
             TypedValue[] FilterList = new TypedValue[]
             {               
-                new TypedValue((int)DxfCode.Subclass, "DIMENSION"),               
+                new TypedValue((int)DxfCode.Start, "DIMENSION"),               
                 new TypedValue((int)DxfCode.LayerName, "0")
             };
             SelectionFilter filter = new SelectionFilter(FilterList);
@@ -2502,7 +2506,7 @@ namespace MeldaVel
                                 double dblDist = MathKit.GetDisFromPointToLine(t.StartPoint, t.EndPoint, ptTemp);
                                 if (dblDist > 0.01)
                                 {
-                                    dblMax = dblDist;
+                                    dblMax = dblDist / dblFenDuan;
 
                                     break;
                                 }
@@ -2518,10 +2522,10 @@ namespace MeldaVel
                 listLandInfo.Add(new CSoilInfo { index= i-1, xinfo = ptTemp.X.ToString("f1", cultures), depth = dblMax.ToString("f3", cultures) });
                 dobleAll += dblMax;
             }
-            string vmax = listLandInfo.Max(t => t.depth);
+            string vmax = listLandInfo.OrderByDescending(t => double.Parse(t.depth, cultures)).First().depth;
             var max = listLandInfo.Where(x => x.depth == vmax).FirstOrDefault();
             listLandInfo[max.index].status = "我是最大覆土深度";
-            string vmin = listLandInfo.Min(t => t.depth);
+            string vmin = listLandInfo.OrderBy(t => double.Parse(t.depth, cultures)).First().depth;
             var min = listLandInfo.Where(x => x.depth == vmin).FirstOrDefault();
             listLandInfo[min.index].status = "我是最小覆土深度";
 
@@ -3150,7 +3154,7 @@ namespace MeldaVel
 
 
             Document doc = acadApp.DocumentManager.MdiActiveDocument;
-            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem.ToString();
+            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem == null ? "" : ComboStyleSheet.SelectedItem.ToString();
             if (CommonDeal.m_StyleSheet.Length == 0)
             {
                 MessageBox.Show("未选择打印样式，无法导出！", "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
