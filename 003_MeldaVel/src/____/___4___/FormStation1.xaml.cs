@@ -93,6 +93,8 @@ namespace MeldaVel
             foreach (string item in strListContent)
             {
                 DBText pText = GetTargerText(sTextLayer, strTable, item);
+                if (pText == null)
+                    return new List<string>();
                 List<Curve> XBoundry = GetNearrestLine(sPLineLayer, pText, 1);
                 List<Curve> YBoundry = GetNearrestLine(sPLineLayer, pText, 2);
                 Point3d pt1 = XBoundry[1].GetClosestPointTo(YBoundry[0].StartPoint, false);
@@ -106,7 +108,7 @@ namespace MeldaVel
             List<string> listSort = new List<string>(strList);
             listSort.Sort(delegate (string a, string b)
             {
-                return double.Parse(a) >= double.Parse(b) ? -1 : 1;
+                return double.Parse(b).CompareTo(double.Parse(a));
             });
             int indexMax = strList.IndexOf(listSort[0]);
             List<string> list = new List<string>() { converTodelete[indexMax], strList[indexMax] };
@@ -280,14 +282,14 @@ namespace MeldaVel
             {
                 listTextPos.Sort(delegate (DBText a, DBText b)
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
             {
                 listTextPos.Sort(delegate (DBText a, DBText b)
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
             foreach (DBText db in listTextPos)
@@ -418,7 +420,7 @@ namespace MeldaVel
                     listFactory_DesignInfo.Add(new CCoutInfo()
                     {
                         index = listFactory_DesignInfo.Count + 1,
-                        name = "设计抗震设防烈度",
+                        name = "安全等级",
                         content = value,
                         State = value != "" ? "1" : "0",
                     });
@@ -672,7 +674,7 @@ namespace MeldaVel
                 double ymax = listTextNum.Last().Position.Y - 1;
 
                 if (!CommonDeal.GetLeftRightRange(listAllLine2, textName, ref xNum1, ref xNum2, lh1))
-                    return;
+                    continue;
 
                 List<MText> listTextInfo = new List<MText>();    //记录上边文本说明
                 CommonDeal.CollectMTextInRange(xNum1, xNum2, ymin, ymax, listMTextPositionY, listTextInfo);
@@ -686,7 +688,7 @@ namespace MeldaVel
 
                 List<DBText> listTextPointX = new List<DBText>();
                 if (!CommonDeal.GetLeftRightRange(listAllLine2, textPointX, ref xNum1, ref xNum2, lh1))
-                    return;
+                    continue;
                 CommonDeal.CollectTextInRange(xNum1, xNum2, ymin, ymax, textPositionList, listTextPointX);
 
                 //搜寻Y坐标列
@@ -698,7 +700,7 @@ namespace MeldaVel
 
                 List<DBText> listTextPointY = new List<DBText>();
                 if (!CommonDeal.GetLeftRightRange(listAllLine2, textPointY, ref xNum1, ref xNum2, lh1))
-                    return;
+                    continue;
                 CommonDeal.CollectTextInRange(xNum1, xNum2, ymin, ymax, textPositionList, listTextPointY);
 
                 if (listTextPointX.Count != listTextPointY.Count)
