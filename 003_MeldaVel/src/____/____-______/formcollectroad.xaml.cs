@@ -681,13 +681,13 @@ namespace MeldaVel
                 Vector3d en = (pline_start.EndPoint - pline_end.StartPoint).GetNormal();
                 if (MathKit.IsEqual(ptSE.X, en.X, 0.01) && MathKit.IsEqual(ptSE.Y, en.Y, 0.01))
                 {
-                    ptEnd = pline_start.EndPoint;
-                    ptStart = pline_end.StartPoint;
+                    ptStart = pline_start.EndPoint;
+                    ptEnd = pline_end.StartPoint;
                 }
                 else
                 {
-                    ptEnd = pline_end.EndPoint;
-                    ptStart = pline_start.StartPoint;
+                    ptStart = pline_end.EndPoint;
+                    ptEnd = pline_start.StartPoint;
                 }
             }
             double totalLen = 0;
@@ -698,7 +698,7 @@ namespace MeldaVel
                 double leng = 0;
                 double dblDist = 0;
                 double dblDist2 = 0;
-                if (GetNearrestMText(entity, listText, out sDiameter, out string sLength))
+                if (GetNearrestMText(entity, listText, out sDiameter, out string sLength) && sDiameter.Length >= 2 && sLength.Length >= 2)
                 {
                     sDiameter = sDiameter.Substring(2);
                     sLength = sLength.Substring(2);
@@ -787,7 +787,7 @@ namespace MeldaVel
             CultureInfo objCult = new CultureInfo("en-US");
 
             TypedValue[] acTypValAr = new TypedValue[2];
-            acTypValAr.SetValue(new TypedValue((int)DxfCode.Subclass, "DIMENSION"), 0);
+            acTypValAr.SetValue(new TypedValue((int)DxfCode.Start, "DIMENSION"), 0);
 
             acTypValAr.SetValue(new TypedValue((int)DxfCode.LayerName, "平面图标注"), 1);
             SelectionFilter acSelFtr = new SelectionFilter(acTypValAr);
