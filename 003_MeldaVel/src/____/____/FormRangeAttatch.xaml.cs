@@ -206,6 +206,8 @@ namespace MeldaVel
             {
                 //找到表格名称
                 DBText myTitle = GetTargerText(sTextLayer, strTable, strTitle);
+                if (myTitle == null)
+                    return new List<string> { "", "" };
                 //找到表格左右靠近的线
                 List<Curve> listCurvesLR = GetNearrestLine(sPLineLayer, myTitle, 1); 
                 List<Curve> listCurvesUD = GetNearrestLine(sPLineLayer, myTitle, 2); 
@@ -222,7 +224,7 @@ namespace MeldaVel
             }
 
             List<string> listNew = new List<string>(strHeight);
-            listNew.Sort((string a, string b) => (double.Parse(a) >= double.Parse(b) ? -1 : 1));
+            listNew.Sort((string a, string b) => double.Parse(b).CompareTo(double.Parse(a)));
 
             int iSelect = strHeight.IndexOf(listNew[0]);
             List<string> strList = new List<string> { strPlace[iSelect], strHeight[iSelect] };
@@ -400,11 +402,11 @@ namespace MeldaVel
             }
             if (strSortBy == "X")
             {
-                blockList.Sort((DBText a, DBText b) => (a.Position.X <= b.Position.X ? -1 : 1));
+                blockList.Sort((DBText a, DBText b) => a.Position.X.CompareTo(b.Position.X));
             }
             else if (strSortBy == "Y")
             {
-                blockList.Sort((DBText a, DBText b) => (a.Position.Y >= b.Position.Y ? -1 : 1));
+                blockList.Sort((DBText a, DBText b) => b.Position.Y.CompareTo(a.Position.Y));
             }
             foreach (var item in blockList)
             {
@@ -1512,7 +1514,7 @@ namespace MeldaVel
             {
                 return;
             }
-            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem.ToString();
+            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem == null ? "" : ComboStyleSheet.SelectedItem.ToString();
             if(CommonDeal.m_StyleSheet.Length == 0)
             {
                 MessageBox.Show("未选择打印样式，无法导出！", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
