@@ -214,7 +214,7 @@ namespace MeldaVel
             }
             //层数排序，从高到低 
             List<string> listLayerCountSorted = new List<string>(listLayerCount);
-            listLayerCountSorted.Sort((a, b) => double.Parse(a) >= double.Parse(b) ? -1 : 1);
+            listLayerCountSorted.Sort((a, b) => double.Parse(b).CompareTo(double.Parse(a)));
             int index = listLayerCount.IndexOf(listLayerCountSorted[0]);
             return new List<string> { listBuildingName[index], listLayerCount[index] };
         }
@@ -382,11 +382,11 @@ namespace MeldaVel
             }
             if (strSortBy == "X")
             {
-                dbTextList.Sort((a, b) => a.Position.X <= b.Position.X ? -1 : 1);
+                dbTextList.Sort((a, b) => a.Position.X.CompareTo(b.Position.X));
             }
             else if (strSortBy == "Y")
             {
-                dbTextList.Sort((a, b) => a.Position.Y >= b.Position.Y ? -1 : 1);
+                dbTextList.Sort((a, b) => b.Position.Y.CompareTo(a.Position.Y));
             }
             foreach (var item in dbTextList)
             {
@@ -413,7 +413,7 @@ namespace MeldaVel
 
             TypedValue[] tvs = new TypedValue[]
                     {
-                        new TypedValue((int)DxfCode.Subclass, "DIMENSION"),
+                        new TypedValue((int)DxfCode.Start, "DIMENSION"),
                         new TypedValue((int)DxfCode.LayerName, "平面图标注"),
                     };
             SelectionFilter filter = new SelectionFilter(tvs);
@@ -687,7 +687,7 @@ namespace MeldaVel
             {
                 if (a == null || b == null)
                     return -1;
-                return a.Location.Y >= b.Location.Y ? -1 : 1;
+                return b.Location.Y.CompareTo(a.Location.Y);
             });
 
             //名称列
@@ -783,7 +783,7 @@ namespace MeldaVel
                 string sText1 = info.fatherName;
                 sText1 = sText1.Replace("\\P", "");
                 XYZPoint ptLocation = new XYZPoint();
-                DBText tBuilding = listBuildingText.Find(tt => tt.TextString.Contains(sText1));
+                DBText tBuilding = string.IsNullOrEmpty(sText1) ? null : listBuildingText.Find(tt => tt.TextString.Contains(sText1));
                 if (tBuilding != null)
                 {
                     Point3d ptLayout = CommonDeal.TransToLayout_3d(m_vp, tBuilding.Position);
