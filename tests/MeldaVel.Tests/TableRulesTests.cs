@@ -37,6 +37,7 @@ namespace MeldaVel.Tests
             StartEnd(doc);
             Drawing.Pline(doc, "规划审查_设计污水支管", 60, 0, 60, -20);
             Drawing.Text(doc, "规划审查_污水支管标注", 61, -20, "d=200 L=20.0");
+            Drawing.Text(doc, "规划审查_污水支管标注", 61, -30, "d=150L=5.0");   // not two parts: skipped
             Drawing.Add(doc, "规划审查_与道路中心线距离", new AlignedDimension(new Point3d(30, 0, 0), new Point3d(30, 12, 0), new Point3d(32, 6, 0), "", ObjectId.Null));
 
             var drain = new FormPipeDrain();

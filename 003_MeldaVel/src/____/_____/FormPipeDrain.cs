@@ -151,14 +151,14 @@ namespace MeldaVel
             {
                 lstPlines.Sort((DBText a, DBText b) =>
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
             {
                 lstPlines.Sort((DBText a, DBText b) =>
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
 
@@ -612,6 +612,7 @@ namespace MeldaVel
             for (int j = 0; j < listMainPipeColect.Count; j++)
             {
                 bool bFind = false;
+                dblTemp = 0;
                 Polyline pline = listMainPipeColect[j];
 
                 // 直接获取中点，然后查找离这个中点最近的字符串
@@ -637,7 +638,7 @@ namespace MeldaVel
 
                 if (!bFind)
                 {
-                    if (GetNearrestMText(pline, listDimText, out sTextDiameter, out sTextLength))
+                    if (GetNearrestMText(pline, listDimText, out sTextDiameter, out sTextLength) && sTextDiameter != "")
                     {
                         sTextDiameter = sTextDiameter.Substring(2);
                         string[] separators = { "=" };
@@ -739,6 +740,8 @@ namespace MeldaVel
                 CTextInfo text = zhiguanInfo.txtInfo;
                 if (text == null)
                     return false;
+                if (text.TextString.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).Length != 2)
+                    continue;
 
                 ptFrom = text.Position;
                 ptEnd = text.Position;
