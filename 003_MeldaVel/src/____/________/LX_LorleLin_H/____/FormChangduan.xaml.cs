@@ -149,8 +149,10 @@ namespace MeldaVel
             foreach (string s in strListContent)
             {
                 DBText targerText1 = GetTargerText(sTextLayer, strTable, s);
+                if (targerText1 == null) return new List<string>();
                 List<Curve> listLine1 = GetNearrestLine(sPLineLayer, targerText1, 1);//图元下侧一条线段+上侧一条线段
                 List<Curve> listLine2 = GetNearrestLine(sPLineLayer, targerText1, 2);//图元左侧一条线段+右侧一条线段
+                if (listLine1.Contains(null) || listLine2.Contains(null)) return new List<string>();
 
                 Point3d point_1 = listLine1[1].GetClosestPointTo(listLine2[0].StartPoint, false);
                 Point3d point_2 = listLine1[1].GetClosestPointTo(listLine2[1].StartPoint, false);
@@ -161,7 +163,7 @@ namespace MeldaVel
                 else listResult2 = GetTextInEdge("PUB_TAB", checkPoints, "Y");
             }
             List<string> listResult3 = new List<string>(listResult2);
-            listResult3.Sort((a, b) => { return double.Parse(a) >= double.Parse(b) ? -1 : 1; });
+            listResult3.Sort((a, b) => { return double.Parse(b).CompareTo(double.Parse(a)); });
             int i = listResult2.IndexOf(listResult3[0]);
             List<string> listResult4 = new List<string> { listResult1[i], listResult2[i] };
             return listResult4;
@@ -347,14 +349,14 @@ namespace MeldaVel
             {
                 sortedTexts.Sort((DBText a, DBText b) =>
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
             {
                 sortedTexts.Sort((DBText a, DBText b) =>
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
 
@@ -1547,7 +1549,7 @@ namespace MeldaVel
                         {
                             CircularArc2d arcSeg= pLine.GetArcSegment2dAt(j);
                             Point2d startPoint = pLine.GetPoint2dAt(j);
-                            Point2d endPoint = pLine.GetPoint2dAt(j + 1);
+                            Point2d endPoint = pLine.GetPoint2dAt((j + 1) % nCount);
                             Point2d midPoint = CommonDeal.CalculatePolylineArcMidpoint(arcSeg, startPoint, endPoint);
                             ptCurrent = CommonDeal.TransMovePointbyViewPort_2d(m_vp, midPoint);
                             listChangzhan_RedLineInfo.Add(new CPointInfo
@@ -1582,6 +1584,7 @@ namespace MeldaVel
             List<DBText> listAllInsideText = CommonDeal.GetTextCommon(strPat);
             List<MText> listAllInsideMText = CommonDeal.GetMText(strPat);
             List<string> listAllInsideTextFullText = new List<string>();
+            foreach (MText mt in listAllInsideMText) listAllInsideTextFullText.Add(mt.Text);
 
             //新增需求：随意判等于于需求此类的文字2个
             ///1.1 抗震烈度：“抗震设防烈度” 参考设计标准
@@ -1744,7 +1747,7 @@ namespace MeldaVel
                 return;
             }
             if (this.IsHaveNullDatas()) return;
-            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem.ToString();
+            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem == null ? string.Empty : ComboStyleSheet.SelectedItem.ToString();
             if (CommonDeal.m_StyleSheet.Length == 0)
             {
                 System.Windows.MessageBox.Show("未选择打印样式，无法导出！", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
