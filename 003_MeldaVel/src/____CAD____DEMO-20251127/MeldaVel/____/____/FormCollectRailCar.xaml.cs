@@ -269,7 +269,7 @@ namespace MeldaVel
                     strBuildingHeight = GetTextInEdge("PUB_TAB", ptsCrossing, "Y");
             }
             List<string> strHeight = new List<string>(strBuildingHeight);
-            strHeight.Sort((a, b) => double.Parse(a) >= double.Parse(b) ? -1 : 1);
+            strHeight.Sort((a, b) => double.Parse(b).CompareTo(double.Parse(a)));
             int idx = strBuildingHeight.IndexOf(strHeight[0]);
             List<string> strReslult = new List<string> { strBuildingName[idx], strBuildingHeight[idx] };
             return strReslult;
@@ -459,9 +459,9 @@ namespace MeldaVel
             }
             
             if (strSortBy == "X")
-                listText.Sort((a, b) => a.Position.X <= b.Position.X ? -1 : 1);//X
+                listText.Sort((a, b) => a.Position.X.CompareTo(b.Position.X));//X
             else if (strSortBy == "Y")
-                listText.Sort((a, b) => a.Position.Y >= b.Position.Y ? -1 : 1);//Y
+                listText.Sort((a, b) => b.Position.Y.CompareTo(a.Position.Y));//Y
             foreach (var item in listText)
             {
                 listTextString.Add(item.TextString);
@@ -495,7 +495,7 @@ namespace MeldaVel
             CultureInfo thisCultureInfo = new CultureInfo("en-US");
             TypedValue[] tvs = new TypedValue[2]
             {
-                new TypedValue((int)DxfCode.Subclass, "DIMENSION"),
+                new TypedValue((int)DxfCode.Start, "DIMENSION"),
                 new TypedValue((int)DxfCode.LayerName, "平面图标注")
             };
             SelectionFilter sf = new SelectionFilter(tvs);
@@ -763,7 +763,7 @@ namespace MeldaVel
 
             List<DBText> listTextCross = CommonDeal.GetTextCommonByWindow(sTextTitleCross, strCurLayout);
             List<DBText> listCrossTitle = listTextCross.FindAll(s => s.TextString.Contains("用地经济技术指标表"));
-            if (listCrossTitle == null)
+            if (listCrossTitle.Count == 0)
                 return;
             DBText pTextTable = listCrossTitle.First();
             double dY_min_reg = 0;
@@ -1666,10 +1666,7 @@ namespace MeldaVel
                     }
                 }
                 //获取table 视口
-                if (m_vp == null)
-                {
-                    m_vp = CommonDeal.GetViewPortOfBigArea(db);
-                }
+                m_vp = CommonDeal.GetViewPortOfBigArea(db);
 
                 try
                 {
@@ -1728,7 +1725,7 @@ namespace MeldaVel
             if (IsHaveNullDatas())
                 return;
 
-            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem.ToString();
+            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem == null ? "" : ComboStyleSheet.SelectedItem.ToString();
             if (CommonDeal.m_StyleSheet.Length == 0)
             {
                 MessageBox.Show("未选择打印样式，无法导出！", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation);
