@@ -135,6 +135,8 @@ namespace MeldaVel
             foreach (var item in strListContent)
             {
                 DBText pText = GetTargerText(sTextLayer, strTable, item);
+                if (pText == null)
+                    return new List<string>();
 
                 List<Curve> PLineNearX = GetNearrestLine(sPLineLayer, pText, 1);
                 List<Curve> PLineNearY = GetNearrestLine(sPLineLayer, pText, 2);
@@ -155,7 +157,7 @@ namespace MeldaVel
             List<string> _listSortArea = new List<string>(_listArea);
             _listSortArea.Sort(delegate (string a, string b)
             {
-                return (double.Parse(a) < double.Parse(b)) ? 1 : -1;
+                return double.Parse(b).CompareTo(double.Parse(a));
             });
 
             int _index = _listArea.IndexOf(_listSortArea[0]);
@@ -391,14 +393,14 @@ namespace MeldaVel
             {
                 _listText.Sort(delegate (DBText a, DBText b)
                 {
-                    return (a.Position.X > b.Position.X) ? 1 : -1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
             {
                 _listText.Sort(delegate (DBText a, DBText b)
                 {
-                    return (a.Position.Y < b.Position.Y) ? 1 : -1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
 
@@ -951,6 +953,8 @@ namespace MeldaVel
             List<MText> listMTexts = CommonDeal.GetMText(sTEXTLAYER, "");
           
             List<string> listTextString = new List<string>();
+            foreach (MText mt in listMTexts)
+                listTextString.Add(mt.Text);
 
             DBText txt = listTexts.Find(tt => { return tt.TextString.Contains("抗震设防烈度"); });
             if (txt != null)
