@@ -16,8 +16,8 @@ namespace MeldaVel
         public static void Collect_DesignInfo(string sLineLayer, string sTextPos, string sTextKey, ref System.Collections.ObjectModel.ObservableCollection<CCoutInfo> listDesignInfo)
         {
             //优化方式：根据标题栏定位，寻找【序号】【名称】【内容】三行文字
-            List<DBText> listTextTitle = GetTextCommonByWindow(sLineLayer, LayoutManager.Current.CurrentLayout);
-            List<DBText> listText = GetTextCommonByWindow(sLineLayer, LayoutManager.Current.CurrentLayout);
+            List<DBText> listTextTitle = GetTextCommonByWindow(sTextPos, LayoutManager.Current.CurrentLayout);
+            List<DBText> listText = listTextTitle;
             DBText textTitle = listTextTitle.Find(s => s.TextString.Equals(sTextKey));
             if (textTitle == null) return;
 
@@ -392,7 +392,7 @@ namespace MeldaVel
                     }
                 }
             }
-            if (dRightX > dLeftX)
+            if (dblMin < 999999 && dblMax < 999999 && dRightX > dLeftX)
             {
                 return true;
             }
@@ -430,7 +430,7 @@ namespace MeldaVel
                     }
                 }
             }
-            if (dRightX > dLeftX)
+            if (dblMin < 999999 && dblMax < 999999 && dRightX > dLeftX)
             {
                 return true;
             }
@@ -467,7 +467,7 @@ namespace MeldaVel
                     }
                 }
             }
-            if (dRightX > dLeftX)
+            if (dblMin < 999999 && dblMax < 999999 && dRightX > dLeftX)
             {
                 return true;
             }
