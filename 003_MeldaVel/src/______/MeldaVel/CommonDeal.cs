@@ -64,6 +64,7 @@ namespace MeldaVel
 
         public static bool setPlotWindowToPrint(CPlotWindow plw)
         {
+            TransModelSpacePoint.IsNeedTrans = false;
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
 
