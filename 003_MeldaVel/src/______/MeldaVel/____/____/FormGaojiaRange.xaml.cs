@@ -111,6 +111,7 @@ namespace MeldaVel
             foreach (string sItem in strListContent)
             {
                 DBText textPos = GetTargerText(sTextLayer, strTable, sItem);
+                if (textPos == null) return new List<string>();
                 List<Curve> curveHoriz = GetNearrestLine(sPLineLayer, textPos, 1);
                 List<Curve> curveVert = GetNearrestLine(sPLineLayer, textPos, 2);
                 //求交点pts
@@ -127,7 +128,10 @@ namespace MeldaVel
             List<string> listHeigthClone = new List<string>(listHeigth);
             listHeigthClone.Sort(delegate(string a, string b)
             {
-                return (Double.Parse(a) >= Double.Parse(b)) ? -1 : 1;
+                double da, dbv;
+                if (!Double.TryParse(a, out da)) da = Double.NegativeInfinity;
+                if (!Double.TryParse(b, out dbv)) dbv = Double.NegativeInfinity;
+                return dbv.CompareTo(da);
             });
             int iIndex = listHeigth.IndexOf(listHeigthClone[0]);
             List<string> listBack = new List<string>() { listName[iIndex],
@@ -270,6 +274,8 @@ namespace MeldaVel
 
                         }
                     }
+                    curveLeft = curveLeft == null ? null : (Curve)curveLeft.Clone();
+                    curveRight = curveRight == null ? null : (Curve)curveRight.Clone();
                 }
             }
             return new List<Curve>() { curveLeft, curveRight };
@@ -303,14 +309,14 @@ namespace MeldaVel
             {
                 listDBText.Sort(delegate(DBText a, DBText b)
                 {
-                    return (a.Position.X <= b.Position.X) ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
             {
                 listDBText.Sort(delegate(DBText a, DBText b)
                 {
-                    return (a.Position.Y >= b.Position.Y) ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
             foreach (DBText item in listDBText)
@@ -676,7 +682,7 @@ namespace MeldaVel
             {
                 List<MyDbText> listTextPos = GetMyDbTextByVPortWindow(listTextContent, vp);
                 if (listTextPos.Count == 0)
-                    return;
+                    continue;
                 List<XDBBoundLine> listLine = GetXDBBoundLineByVPortWindow(listLineAll, vp);
 
                 GetOutsidePoints_SingleVp(vp, listTextContent, listTextPos, listLine);
