@@ -544,7 +544,7 @@ namespace MeldaVel
                             double dblDist = MathKit.GetDisFromPointToLine(line3D.StartPoint, line3D.EndPoint, pt2);
                             if (dblDist > 0.01)
                             {
-                                dbl = dblDist;
+                                dbl = dblDist / xScale;
                                 break;
                             }
 
