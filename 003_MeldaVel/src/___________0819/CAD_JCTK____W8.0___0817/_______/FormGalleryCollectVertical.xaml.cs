@@ -198,7 +198,7 @@ namespace MeldaVel
                             double valu1 = MathKit.GetDisFromPointToLine(line3d.StartPoint, line3d.EndPoint, ptNow);
                             if (valu1 > 0.01)
                             {
-                                distance = valu1;
+                                distance = valu1 / dblScale;
                                 break;
                             }
                         }
@@ -857,7 +857,7 @@ namespace MeldaVel
                     m_allLines_Lower.Clear();
                 m_allLines_Lower = GetListPlines("规划审查_管廊底线", "*");
 
-                if (m_allLines_Upper.Count != m_allLines_Lower.Count)
+                if (m_allLines_Upper == null || m_allLines_Lower == null || m_allLines_Upper.Count != m_allLines_Lower.Count)
                 {
                     curDoc.Editor.WriteMessage("管廊顶线和底线的数量不一致，无法计算");
                     trans.Commit();
@@ -908,7 +908,7 @@ namespace MeldaVel
             if (this.IsHaveNullDatas())
                 return;
 
-            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem.ToString();
+            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem == null ? "" : ComboStyleSheet.SelectedItem.ToString();
             if (CommonDeal.m_StyleSheet.Length == 0)
             {
                 System.Windows.MessageBox.Show("未选择打印样式，无法导出！", "提示", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
