@@ -108,6 +108,7 @@ namespace MeldaVel {
                 }
             }
 
+            if (indexmin < 0) return false;
             findSingleine = listDimPLine[indexmin];
             listDimPLine.RemoveAt(indexmin);
 
@@ -118,6 +119,7 @@ namespace MeldaVel {
             p1 = info.txtEnd.MinPoint;
             p2 = info.txtEnd.MaxPoint;
             ptMid = p1.GetMidPoint3d(p2);
+            indexmin = -1;
             cc = -1;
             foreach (Polyline ll in listDimPLine) {
                 cc++;
@@ -132,6 +134,7 @@ namespace MeldaVel {
                 }
             }
 
+            if (indexmin < 0) return false;
             findSingleine = listDimPLine[indexmin];
             listDimPLine.RemoveAt(indexmin);
 
@@ -591,6 +594,7 @@ namespace MeldaVel {
             List<CTextInfo> listReturn = new List<CTextInfo>();
             if (alls == null) return listReturn;
             foreach (MText dd in alls) {
+                if (!dd.Bounds.HasValue) continue;
                 CTextInfo newinfo = new CTextInfo();
                 newinfo.Handle = dd.Handle;
                 newinfo.TextString = dd.Contents;
@@ -605,9 +609,9 @@ namespace MeldaVel {
         }
         public static string GetPreTrimedName(string sname1) {
             string[] strs = sname1.Split(new string[] {"("}, StringSplitOptions.RemoveEmptyEntries);
-            if (strs.Length == 0) {
+            if (!sname1.Contains("(")) {
                 string[] strs2 = sname1.Split(new string[] {"（"}, StringSplitOptions.RemoveEmptyEntries);
-                if (strs.Length != 0) sname1 = strs2[0];
+                if (strs2.Length != 0) sname1 = strs2[0];
             }
             else {
                 sname1 = strs[0];
