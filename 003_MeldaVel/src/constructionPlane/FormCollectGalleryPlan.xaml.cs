@@ -186,6 +186,8 @@ namespace MeldaVel
                     int iPos3 = str.IndexOf("，", iPos1);
                     if (iPos3 < 0)
                         iPos3 = str.IndexOf(".", iPos1);
+                    if (iPos3 < 0)
+                        iPos3 = str.Length;
                     string sKey = str.Substring(iPos2, iPos3 - iPos2);
 
                     listContent.Add(sName, sKey);
@@ -220,7 +222,7 @@ namespace MeldaVel
             List<string> listNew = new List<string>(listHeight);
             listNew.Sort((a, b) =>
             {
-                return double.Parse(a) >= double.Parse(b) ? -1 : 1;
+                return double.Parse(b).CompareTo(double.Parse(a));
             });
             int index = listHeight.IndexOf(listNew[0]);
             List<string> res = new List<string>() { listEName[index], listHeight[index] };
@@ -405,14 +407,14 @@ namespace MeldaVel
             {
                 listText.Sort((a, b) =>
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if (strSortBy == "Y")
             {
                 listText.Sort((a, b) =>
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
 
@@ -576,7 +578,7 @@ namespace MeldaVel
 
             listZhuanghao.Sort((x, y) =>
             {
-                return x.Position.X < y.Position.X ? -1 : 1;
+                return x.Position.X.CompareTo(y.Position.X);
             });
 
             string sName = "";
