@@ -96,8 +96,10 @@ namespace MeldaVel
             foreach (string strContent in strListContent)
             {
                 DBText textTarget = GetTargerText(sTextLayer, strTable, strContent);
+                if (textTarget == null) return new List<string>();
                 List<Curve> _listLeftPline = GetNearrestLine(sPLineLayer, textTarget, 1);
                 List<Curve> _listRightPline = GetNearrestLine(sPLineLayer, textTarget, 2);
+                if (_listLeftPline[1] == null || _listRightPline[0] == null || _listRightPline[1] == null) return new List<string>();
 
                 Point3d _ptDown = _listLeftPline[1].GetClosestPointTo(_listRightPline[0].StartPoint, false);
                 Point3d _ptUp = _listLeftPline[1].GetClosestPointTo(_listRightPline[1].StartPoint, false);
@@ -115,10 +117,18 @@ namespace MeldaVel
                 }
             }
             List<string> _listSortHeight = new List<string>(_listHeight);
-            _listSortHeight.Sort((a, b) => { return double.Parse(a) >= double.Parse(b) ? -1 : 1; });
+            if (_listSortHeight.Count == 0) return new List<string>();
+            _listSortHeight.Sort((a, b) => { return ParseHeight(b).CompareTo(ParseHeight(a)); });
             int _iIndex = _listHeight.IndexOf(_listSortHeight[0]);
+            if (_iIndex >= _listName.Count) return new List<string>();
             List<string> _listReturn = new List<string>() { _listName[_iIndex], _listHeight[_iIndex] };
             return _listReturn;
+        }
+
+        private static double ParseHeight(string s)
+        {
+            double d;
+            return double.TryParse(s, out d) ? d : double.MinValue;
         }
 
         /// <summary>
@@ -268,6 +278,8 @@ namespace MeldaVel
                             }
                         }
                     }
+                    _curveGreater = _curveGreater == null ? null : (Curve)_curveGreater.Clone();
+                    _curveLess = _curveLess == null ? null : (Curve)_curveLess.Clone();
                 }
             }
             return new List<Curve>() { _curveGreater, _curveLess };
@@ -306,11 +318,11 @@ namespace MeldaVel
             }
             if (strSortBy == "X")
             {
-                _listText.Sort((x, y) => { return x.Position.X <= y.Position.X ? -1 : 1; });
+                _listText.Sort((x, y) => { return x.Position.X.CompareTo(y.Position.X); });
             }
             else if (strSortBy == "Y")
             {
-                _listText.Sort((x, y) => { return x.Position.Y >= y.Position.Y ? -1 : 1; });
+                _listText.Sort((x, y) => { return y.Position.Y.CompareTo(x.Position.Y); });
             }
             foreach (DBText text in _listText)
             {
@@ -400,7 +412,7 @@ namespace MeldaVel
                 if (index > 0 && index <= content.Length - 3)
                 {
                     content = content.Substring(index + 2);
-                    listFactory_DesignInfo.Add(new CCoutInfo() { index = listFactory_DesignInfo.Count + 1, name = "设计抗震设防烈度", content = content, State = content != "" ? "1" : "0" });
+                    listFactory_DesignInfo.Add(new CCoutInfo() { index = listFactory_DesignInfo.Count + 1, name = "安全等级", content = content, State = content != "" ? "1" : "0" });
                 }
             }
         }
@@ -625,6 +637,7 @@ namespace MeldaVel
             double YMax = 0;
             double YMin = 0;
             YMax = textRow1ConutGuids.Bounds.Value.MinPoint.Y - 1;
+            if (listXuhao.Count == 0) return;
             YMin = listXuhao.Last().Bounds.Value.MinPoint.Y - 2;
             double dblHeight = textRow1ConutGuids.Bounds.Value.MaxPoint.Y - textRow1ConutGuids.Bounds.Value.MinPoint.Y;
             Point3d ptMin = textRow1ConutGuids.Bounds.Value.MinPoint;
@@ -1280,6 +1293,10 @@ namespace MeldaVel
             if (!LayoutManager.Current.CurrentLayout.Contains("Model"))//当前是在布局中
             {
                 m_vp = CommonDeal.GetViewPort(db);
+            }
+            else
+            {
+                m_vp = null;
             }
             using (Transaction tran = db.TransactionManager.StartTransaction())
             {
