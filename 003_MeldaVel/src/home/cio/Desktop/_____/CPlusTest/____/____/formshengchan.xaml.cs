@@ -132,8 +132,12 @@ namespace MeldaVel
             foreach(string strContent in strListContent)//  "名称" "建筑物名称"
             {
                 DBText pTextTable = GetTargerText(sTextLayer, strTable, strContent);
+                if (pTextTable == null)
+                    return new List<string>();
                 List<Curve> listcRV_Left = GetNearrestLine(sPLineLayer, pTextTable, 1);
                 List<Curve> listcRV_Right = GetNearrestLine(sPLineLayer, pTextTable, 2);
+                if (listcRV_Left[1] == null || listcRV_Right[0] == null || listcRV_Right[1] == null)
+                    return new List<string>();
                 Point3d ptLeftUp = listcRV_Left[1].GetClosestPointTo(listcRV_Right[0].StartPoint, false);//只是x方向需要扩充，因此直接利用左右线为上线和下线(在行很高的情况下不太适用)
                 Point3d ptRightUp = listcRV_Left[1].GetClosestPointTo(listcRV_Right[1].StartPoint, false);
                 Point3dCollection prtAdd = new Point3dCollection() { ptLeftUp, ptRightUp, listcRV_Right[1].EndPoint, listcRV_Right[0].EndPoint };
@@ -148,7 +152,7 @@ namespace MeldaVel
             List_area_Height.Sort((a, b) =>
             {
 
-                return (double.Parse(a) >= double.Parse(b) ? -1 : 1);
+                return double.Parse(b).CompareTo(double.Parse(a));
             });
 
             int iIndex = listAreaHeightContent.IndexOf(List_area_Height[0]);
@@ -321,14 +325,14 @@ namespace MeldaVel
             {
                 listDBText.Sort((a, b) =>
                 {
-                    return (a.Position.X <= b.Position.X ? -1 : 1 ); 
+                    return a.Position.X.CompareTo(b.Position.X); 
                 });
             }
             else if (strSortBy == "Y")
             {
                 listDBText.Sort((a, b) =>
                 {
-                    return (a.Position.Y >= b.Position.Y ? -1 : 1);
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });//从大到小排列
             }
             foreach (DBText text in listDBText)
