@@ -90,8 +90,12 @@ namespace MeldaVel
             foreach(string strContent in strListContent)
             {
                 DBText pText = GetTargerText(sTextLayer, strTable, strContent);
+                if (pText == null)
+                    return new List<string>();
                 List<Curve> listLeft = GetNearrestLine(sPLineLayer, pText, 1);
                 List<Curve> listDown = GetNearrestLine(sPLineLayer, pText, 2);
+                if (listLeft[1] == null || listDown[0] == null || listDown[1] == null)
+                    return new List<string>();
 
                 Point3d pLt = listLeft[1].GetClosestPointTo(listDown[0].StartPoint, false);
                 Point3d pRt = listLeft[1].GetClosestPointTo(listDown[1].StartPoint, false);
@@ -107,8 +111,13 @@ namespace MeldaVel
             List<string> listHeightSort = new List<string>(listHeight);
             listHeightSort.Sort(delegate (string a, string b)
             {
-                return double.Parse(a) >= double.Parse(b) ? -1 : 1;
+                double da, dbl;
+                if (!double.TryParse(a, out da)) da = double.MinValue;
+                if (!double.TryParse(b, out dbl)) dbl = double.MinValue;
+                return dbl.CompareTo(da);
             });
+            if (listHeightSort.Count == 0)
+                return new List<string>();
 
             int iIndex = listHeight.IndexOf(listHeightSort[0]);
 
@@ -345,14 +354,14 @@ namespace MeldaVel
             {
                 listText.Sort(delegate (DBText a, DBText b)
                 {
-                    return a.Position.X <= b.Position.X ? -1 : 1;
+                    return a.Position.X.CompareTo(b.Position.X);
                 });
             }
             else if(strSortBy == "Y")
             {
                 listText.Sort(delegate (DBText a, DBText b)
                 {
-                    return a.Position.Y >= b.Position.Y ? -1 : 1;
+                    return b.Position.Y.CompareTo(a.Position.Y);
                 });
             }
             foreach (var text in listText)
@@ -551,7 +560,7 @@ namespace MeldaVel
                     sBigTempPlaceName += targetName.TextString;
                 }
                 string sTempPlaceName = GetMergeCellInfo(dMin, dMax, listTemp_Name_2);
-                Point3d pos7 = GetLicengPosition(listTemp_Name_2, listName_51);
+                Point3d pos7 = GetLicengPosition(listTemp_Name_2.FindAll(t => t.Position.Y > dMin && t.Position.Y < dMax), listName_51);
 
                 string sTempPlaceName_2 = GetMergeCellInfo(dMin, dMax, listTemp_Name_4);
                 string sTempPlaceName_3 = GetMergeCellInfo(dMin, dMax, listTemp_Name_5);
