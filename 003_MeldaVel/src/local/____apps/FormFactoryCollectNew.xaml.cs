@@ -213,10 +213,7 @@ namespace MeldaVel
 			List<string> strSortList = new List<string>(strListFloor); //复制列表，防止改变text的顺序
 			strSortList.Sort(delegate (string strLeft, string strRight)
 			{
-				if (Double.Parse(strLeft) >= Double.Parse(strRight))
-					return -1;
-				else
-					return 1;
+				return Double.Parse(strRight).CompareTo(Double.Parse(strLeft));
 			});
 			//取数值最大的元素对应的名称和层数
 			int index = strListFloor.IndexOf(strSortList[0]);
@@ -416,7 +413,7 @@ namespace MeldaVel
 			{
 				objText.Sort((a, b) =>
 					{
-						return a.Position.X > b.Position.X ? 1 : -1;
+						return a.Position.X.CompareTo(b.Position.X);
 					}
 				);
 			}
@@ -424,7 +421,7 @@ namespace MeldaVel
 			{
 				objText.Sort((a, b) =>
 				{
-					return a.Position.Y >= b.Position.Y ? -1 : 1;
+					return b.Position.Y.CompareTo(a.Position.Y);
 				}
 				);
 			}
@@ -1416,7 +1413,7 @@ namespace MeldaVel
 				{
 					result = obj;
 					if (blnDelete)
-						listTextPos.RemoveAt(index);
+						listTextPos.Remove(obj);
 					break;
 				}
 			}
@@ -1518,6 +1515,7 @@ namespace MeldaVel
 			//导出登图文件
 			try
 			{
+				m_strRedLineLayer = AppConfig.AppConfigLayerTools.GetLayerconfigname(AppConfig.LayerOperation.LayerdType.e_FactoryPline);
 				if (CommonDeal.IsHaveEntityByLayer(m_strRedLineLayer + ",规划审查_建构筑物") == false)
 				{
 					Show();
