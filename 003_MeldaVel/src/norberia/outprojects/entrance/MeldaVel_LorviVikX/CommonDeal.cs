@@ -56,7 +56,7 @@ namespace MeldaVel
                         trans.GetObject(blkId, OpenMode.ForRead);
                     //创建用来导出的 ObjectIdCollection 集合类
                     // 用 new Point(0,0,0) 作为插入点导出
-                    ObjectIdCollection ids = GetObjectIdCollection( "*用地红线,*围墙");
+                    ObjectIdCollection ids = new ObjectIdCollection(blkTblRec.Cast<ObjectId>().ToArray());
                     Database blkDb = db.Wblock(ids, Point3d.Origin);
                     // 保存文件 
                     if (blkDb != null)
@@ -401,7 +401,7 @@ namespace MeldaVel
                 }
             }
 
-            return true;
+            return false;
         }
         #endregion
 
@@ -618,7 +618,7 @@ namespace MeldaVel
         {
             if (string.IsNullOrEmpty(input))
                 return string.Empty;
-            string strPattern = @"[{}]|\\[A-Z][A-Z0-9]*|\\[A-Z](?=\s|$)|\\[^;]*?;";
+            string strPattern = @"[{}]|\\[ACFHQTW][^;]*;|\\[A-Z][A-Z0-9]*|\\[A-Z](?=\s|$)|\\[^;]*?;";
             string strGet = Regex.Replace(input, strPattern, string.Empty);
             strGet = Regex.Replace(strGet, @"\s+", " ").Trim();
             return strGet;
