@@ -256,7 +256,7 @@ namespace MeldaVel
             //1、筛选所有指定图层上的标注
             TypedValue[] tvs = new TypedValue[]
             {
-                new TypedValue(100, "DIMENSION"), new TypedValue((int)DxfCode.LayerName, sLayer)
+                new TypedValue((int)DxfCode.Start, "DIMENSION"), new TypedValue((int)DxfCode.LayerName, sLayer)
             };
             SelectionFilter sf = new SelectionFilter(tvs);
             PromptSelectionResult psr;
@@ -543,6 +543,7 @@ namespace MeldaVel
                 GetNearOtherPointByTextPos(MathKit.GetMidPoint3d(info.txtStart.MinPoint, info.txtStart.MaxPoint),findSingleine, ref ptEnd);
             }
             info.ptStart = ptEnd;   //取到几何 起始端点
+            if (listPipeDimLine.Count == 0) return false;
 
 
             disMin = 999999999;

@@ -63,9 +63,8 @@ namespace Autodesk.AutoCAD.EditorInput
                 case 8:
                     return Wildcard.Match(e.Layer, pattern);
                 case 100:
-                    // A subclass marker matches with or without its "AcDb" prefix, so "DIMENSION" finds dimensions.
                     for (RXClass c = e.GetRXClass(); c != null; c = c.MyParent)
-                        if (Wildcard.Match(c.Name, pattern) || Wildcard.Match(c.Name.Substring(4), pattern)) return true;
+                        if (Wildcard.Match(c.Name, pattern)) return true;
                     return false;
                 case 410:
                     return Wildcard.Match(e.LayoutName, pattern);
