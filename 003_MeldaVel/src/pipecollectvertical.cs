@@ -828,7 +828,7 @@ namespace MeldaVel
             listPlines.Sort((t1, t2) => t1.StartPoint.X.CompareTo(t2.StartPoint.X));
             foreach (var plinePreview in listPlines)
             {
-                if (!plinePreview.Closed) return;
+                if (!plinePreview.Closed) continue;
                 //对角线求出答案
                 Point3d ptStart = plinePreview.Bounds.Value.MinPoint;
                 Point3d ptEnd = plinePreview.Bounds.Value.MaxPoint;
@@ -1105,7 +1105,7 @@ namespace MeldaVel
                 updateCCoutInfoMinMax(true, ref newInfo, miniInfo, dblOldLength, dblDepthAll);
                 if (dblOldLength < 0) listDumy.Add(miniInfo);
 
-                double dblDepthAvilable = dblDepthAll / listSoilInfo.Count;
+                double dblDepthAvilable = listSoilInfo.Sum(s => s.dblDepth) / listSoilInfo.Count;
                 miniInfo = new CCoutInfo()
                 {
                     index = listDumy.Count + 1,
@@ -1113,7 +1113,7 @@ namespace MeldaVel
                     content = dblDepthAvilable.ToString("f3", cultures),
                     fatherName = strRoadInfo
                 };
-                updateCCoutInfo(ref findPre, miniInfo, dblOldLength, dblDepthAll);
+                updateCCoutInfo(ref findPre, miniInfo, dblOldLength, listSoilInfo.Count);
                 if (dblOldLength < 0) listDumy.Add(miniInfo);
                 else
                 {
@@ -1123,7 +1123,7 @@ namespace MeldaVel
                 //index就用index代替吧
                 if (m_mapCounInfoLengthPre.Count == 0)
                 {
-                    m_mapCounInfoLengthPre.Add(listDumy.Last().index, dblDepthAll);
+                    m_mapCounInfoLengthPre.Add(listDumy.Last().index, listSoilInfo.Count);
                 }
                 else
                 {
@@ -1131,7 +1131,7 @@ namespace MeldaVel
                     if (findPre == null)
                     {
                         m_mapCounInfoLengthPre.Clear();
-                        m_mapCounInfoLengthPre.Add(listDumy.Last().index, dblDepthAll);
+                        m_mapCounInfoLengthPre.Add(listDumy.Last().index, listSoilInfo.Count);
                     }
                 }
             }
@@ -1273,7 +1273,7 @@ namespace MeldaVel
                 System.Windows.MessageBox.Show("未输入项目名称，无法导出！", "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
-            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem.ToString();
+            CommonDeal.m_StyleSheet = ComboStyleSheet.SelectedItem == null ? "" : ComboStyleSheet.SelectedItem.ToString();
             if (CommonDeal.m_StyleSheet.Length == 0)
             {
                 System.Windows.MessageBox.Show("未选择打印样式，无法导出！", "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
