@@ -1844,7 +1844,7 @@ namespace MeldaVel
                     name8 = Collect_CellInfo(dMinYItem, dMaxYItem, listQXJG),
                     name9 = Collect_CellInfo(dMinYItem, dMaxYItem, listJZGD),
                     name10 = Collect_CellInfo(dMinYItem, dMaxYItem, listBZ),
-                    ptlocation = pDBText_Init == null ? null : MathKit.Trans2XYZPoint(pDBText_Init.Position)
+                    ptlocation = pDBText_Init == null ? null : MathKit.Trans2XYZPoint(TransModelSpacePoint.tran2dcs(pDBText_Init.Position))
                 });
                 worksheet3[iRow, 0] = sxuhao;
                 worksheet3[iRow, 1] = GetMergeInfo(listRoadArchiInfo.Last().name1);
