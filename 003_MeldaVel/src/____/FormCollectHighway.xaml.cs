@@ -1695,6 +1695,7 @@ namespace MeldaVel
 
             Editor pTextText = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
 
+            TransModelSpacePoint.IsNeedTrans = false;
             //强行设置切换到模型空间
             if (Autodesk.AutoCAD.DatabaseServices.LayoutManager.Current.CurrentLayout.Contains("Model"))
             {
