@@ -874,8 +874,7 @@ namespace RedactionManager.UI.CheckTable
         }
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            e.Cancel = true;
-            this.Hide();//窗体关闭时原窗体的可视性变为不可见
+            base.OnClosing(e);
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)

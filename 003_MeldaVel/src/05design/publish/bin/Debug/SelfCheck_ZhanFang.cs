@@ -175,8 +175,7 @@ namespace RedactionManager.UI.CheckTable
 
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            e.Cancel = true;
-            this.Hide();
+            base.OnClosing(e);
         }
 
         private void Button_Click_1(object sender, System.Windows.RoutedEventArgs e)

@@ -306,8 +306,7 @@ namespace RedactionManager.UI.CheckTable
         /// <param name="e"></param>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            e.Cancel = true;
-            Hide();
+            base.OnClosing(e);
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)

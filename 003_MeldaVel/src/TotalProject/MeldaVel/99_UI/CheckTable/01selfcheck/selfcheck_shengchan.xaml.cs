@@ -210,8 +210,7 @@ namespace RedactionManager.UI.CheckTable
 
         protected override void OnClosing(CancelEventArgs e)
         {
-            e.Cancel = true;
-            this.Hide();
+            base.OnClosing(e);
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
