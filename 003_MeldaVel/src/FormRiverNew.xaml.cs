@@ -142,7 +142,7 @@ namespace MeldaVel
             List<string> strListSort = new List<string>(strList);
             strListSort.Sort(delegate(string a, string b)
             {
-                return ParseSortValue(b).CompareTo(ParseSortValue(a));
+                return MathKit.ToDoubleOrMin(b).CompareTo(MathKit.ToDoubleOrMin(a));
             });
 
             if (strListSort.Count == 0) return new List<string>();
@@ -154,12 +154,6 @@ namespace MeldaVel
             List<string> strRes = new List<string>() { strTitle[index], strList[index] };
 
             return strRes;
-        }
-
-        private static double ParseSortValue(string s)
-        {
-            double d;
-            return double.TryParse(s, out d) ? d : double.MinValue;
         }
 
         //获取占地面积

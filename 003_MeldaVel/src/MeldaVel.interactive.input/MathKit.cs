@@ -120,6 +120,15 @@ namespace MeldaVel.interactive.input
         }
         #endregion
 
+        #region 表格数值
+        // 表格里的数值文字转为 double；非数值文字得 double.MinValue，从大到小排序时排在最后
+        public static double ToDoubleOrMin(string s)
+        {
+            double d;
+            return double.TryParse(s, out d) ? d : double.MinValue;
+        }
+        #endregion
+
         #region 线的方向
         // 横向定界线（表格的左右边线）：起终点 x 相同，供 GetLeftRightRange 的水平射线求交
         public static bool IsLineHorizal(this XDBBoundLine line)

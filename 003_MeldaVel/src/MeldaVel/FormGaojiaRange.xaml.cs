@@ -128,10 +128,7 @@ namespace MeldaVel
             List<string> listHeigthClone = new List<string>(listHeigth);
             listHeigthClone.Sort(delegate(string a, string b)
             {
-                double da, dbv;
-                if (!Double.TryParse(a, out da)) da = Double.NegativeInfinity;
-                if (!Double.TryParse(b, out dbv)) dbv = Double.NegativeInfinity;
-                return dbv.CompareTo(da);
+                return MathKit.ToDoubleOrMin(b).CompareTo(MathKit.ToDoubleOrMin(a));
             });
             int iIndex = listHeigth.IndexOf(listHeigthClone[0]);
             List<string> listBack = new List<string>() { listName[iIndex],

@@ -118,17 +118,11 @@ namespace MeldaVel
             }
             List<string> _listSortHeight = new List<string>(_listHeight);
             if (_listSortHeight.Count == 0) return new List<string>();
-            _listSortHeight.Sort((a, b) => { return ParseHeight(b).CompareTo(ParseHeight(a)); });
+            _listSortHeight.Sort((a, b) => { return MathKit.ToDoubleOrMin(b).CompareTo(MathKit.ToDoubleOrMin(a)); });
             int _iIndex = _listHeight.IndexOf(_listSortHeight[0]);
             if (_iIndex >= _listName.Count) return new List<string>();
             List<string> _listReturn = new List<string>() { _listName[_iIndex], _listHeight[_iIndex] };
             return _listReturn;
-        }
-
-        private static double ParseHeight(string s)
-        {
-            double d;
-            return double.TryParse(s, out d) ? d : double.MinValue;
         }
 
         /// <summary>

@@ -111,10 +111,7 @@ namespace MeldaVel
             List<string> listHeightSort = new List<string>(listHeight);
             listHeightSort.Sort(delegate (string a, string b)
             {
-                double da, dbl;
-                if (!double.TryParse(a, out da)) da = double.MinValue;
-                if (!double.TryParse(b, out dbl)) dbl = double.MinValue;
-                return dbl.CompareTo(da);
+                return MathKit.ToDoubleOrMin(b).CompareTo(MathKit.ToDoubleOrMin(a));
             });
             if (listHeightSort.Count == 0)
                 return new List<string>();

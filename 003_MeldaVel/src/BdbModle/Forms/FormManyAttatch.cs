@@ -125,16 +125,11 @@ namespace MeldaVel
             //排序高度集合
             List<string> listHeightSorted = new List<string>(listHeight_Number);
             if (listHeightSorted.Count == 0) return new List<string>();
-            listHeightSorted.Sort((a, b) => ParseHeight(b).CompareTo(ParseHeight(a)));
+            listHeightSorted.Sort((a, b) => MathKit.ToDoubleOrMin(b).CompareTo(MathKit.ToDoubleOrMin(a)));
             //获取最大的高度数据
             int iIndex = listHeight_Number.IndexOf(listHeightSorted[0]);
             List<string> strLongHeight = new List<string>() { listNumber[iIndex], listHeight_Number[iIndex] };
             return strLongHeight;
-        }
-        private static double ParseHeight(string s)
-        {
-            double d;
-            return Double.TryParse(s, out d) ? d : Double.MinValue;
         }
         /// <summary>
         /// 获取建筑面积数值
