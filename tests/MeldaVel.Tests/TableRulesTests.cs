@@ -59,6 +59,30 @@ namespace MeldaVel.Tests
         }
 
         [Fact]
+        public void dealDrainWater_puts_each_branch_under_the_sewer_nearest_it()
+        {
+            var doc = Drawing.New();
+            foreach (var (y, road) in new[] { (0, "污水一路"), (200, "污水二路") })
+            {
+                Drawing.Pline(doc, Main, 0, y, 100, y);
+                Drawing.Pline(doc, Leader, 0, y, -10, y + 15);
+                Drawing.Pline(doc, Leader, 100, y, 110, y + 15);
+                Drawing.Text(doc, Leader, -40, y + 15, "W0+000 " + road + "设计起点");
+                Drawing.Text(doc, Leader, 110, y + 15, "W0+100 " + road + "设计终点");
+            }
+            Drawing.Pline(doc, "规划审查_设计污水支管", 60, 0, 60, -20);
+            Drawing.Text(doc, "规划审查_污水支管标注", 61, -20, "d=200 L=20.0");
+            Drawing.Pline(doc, "规划审查_设计污水支管", 60, 200, 60, 220);
+            Drawing.Text(doc, "规划审查_污水支管标注", 61, 220, "d=250 L=15.0");
+
+            var drain = new FormPipeDrain();
+            drain.dealDrainWater(doc.Database);
+
+            Assert.Equal(new[] { "污水一路|200", "污水二路|250" },
+                drain.listMainPipesInfo.Where(p => p.PipeTypeName == "支管").Select(p => p.PipeName + "|" + p.Diameter).OrderBy(r => r));
+        }
+
+        [Fact]
         public void dealDrainWater_reports_what_it_could_not_find()
         {
             var doc = Drawing.New();

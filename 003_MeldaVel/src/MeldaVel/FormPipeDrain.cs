@@ -1028,12 +1028,16 @@ namespace MeldaVel
 
                         foreach(CTextInfo textInfo in listZhiguan)
                         {
+                            // 标注只归离它最近的一组支管
+                            double dblDistText = 0;
+                            CommonDeal.GetNearDistToPipes(plines, textInfo.Position, ref dblDistText);
+                            if (groupedPlines.Exists(other => { double dblDistOther = 0; CommonDeal.GetNearDistToPipes(other, textInfo.Position, ref dblDistOther); return dblDistOther < dblDistText; }))
+                                continue;
                            CZhiguanInfo zhiguanInfo = new CZhiguanInfo();
                             zhiguanInfo.listColect = plines;
                             zhiguanInfo.txtInfo = textInfo;
                             bel.listZhiguanInfo.Add(zhiguanInfo);
                         }
-                        break;
                     }
                 }
 
