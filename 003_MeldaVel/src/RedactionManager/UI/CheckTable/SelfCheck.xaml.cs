@@ -197,8 +197,8 @@ namespace RedactionManager.UI.CheckTable
             if (totalData.listPipeVerticle_Merge != null && totalData.listPipeVerticle_Merge.Count > 0)
             {
                 this.grid_PipeStatistics.ItemsSource = totalData.listPipeVerticle_Merge;
-                check.PipeVerticalStatisticsAllCount = totalData.listPipeVerticle_Merge.Count.ToString();
-                check.PipeVerticalStatisticsWrongCount = "0";
+                check.PipeStatisticsAllCount = totalData.listPipeVerticle_Merge.Count.ToString();
+                check.PipeStatisticsWrongCount = "0";
             }
             else
             {

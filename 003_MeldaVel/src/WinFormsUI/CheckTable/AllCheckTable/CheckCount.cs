@@ -87,6 +87,23 @@ namespace MeldaVel
         }
         #endregion
 
+        #region 管线统计
+        public string PipeStatisticsAllCount { get; set; }
+        private string _PipeStatisticsWrongCount { get; set; }
+        public string PipeStatisticsWrongCount
+        {
+            get
+            {
+                return _PipeStatisticsWrongCount;
+            }
+            set
+            {
+                _PipeStatisticsWrongCount = value;
+                NotifyPropertyChanged("PipeStatisticsWrongCount");
+            }
+        }
+        #endregion
+
         #region 管线高程埋深校验
         public string PipeVerticalStatisticsAllCount { get; set; }
         private string _PipeVerticalStatisticsWrongCount { get; set; }
