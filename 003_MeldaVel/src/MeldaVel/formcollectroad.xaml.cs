@@ -276,10 +276,6 @@ namespace MeldaVel
                 return;
             }
 
-            CultureInfo objCult = new CultureInfo("en-US");
-            Polyline entity1 = list[0];
-            roadLength.Text = entity1.Length.ToString("f1", objCult) + "m";
-
 
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
             ed.WriteMessage("\n 合计{0}条道路红线：\n", list.Count);
