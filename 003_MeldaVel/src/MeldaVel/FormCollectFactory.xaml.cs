@@ -121,6 +121,9 @@ namespace MeldaVel
             }
             List<string> tempList = new List<string>(listValue);
             tempList.Sort((a, b) => double.Parse(b).CompareTo(double.Parse(a)));
+            // 高度列为空，或名称与高度个数不同时无法配对
+            if (tempList.Count == 0 || listName.Count != listValue.Count)
+                return new List<string>() { string.Empty, string.Empty };
 
             var ix = listValue.IndexOf(tempList[0]);
             List<string> listResult = new List<string>() { listName[ix], listValue[ix] };
