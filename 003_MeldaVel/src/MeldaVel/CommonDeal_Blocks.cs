@@ -586,7 +586,7 @@ namespace MeldaVel
                     }
 
                     Viewport port = trans.GetObject(objectId, OpenMode.ForRead) as Viewport;
-                    listVV.Add(port);
+                    listVV.Add((Viewport)port.Clone());
                 }
                 trans.Commit();
                 //图幅视口排个序

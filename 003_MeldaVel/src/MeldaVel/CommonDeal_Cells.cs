@@ -198,7 +198,7 @@ namespace MeldaVel
                                 return null;
 
                             var obj = tr.GetObject(item, OpenMode.ForRead) as Viewport;
-                            list.Add(obj);
+                            list.Add((Viewport)obj.Clone());
                         }
                         tr.Commit();
                         list.Sort((x, y) => -x.Width.CompareTo(y.Width));
@@ -240,7 +240,7 @@ namespace MeldaVel
                         var obj = tr.GetObject(item, OpenMode.ForRead) as Viewport;
                         tr.Commit();
 
-                        return obj;
+                        return (Viewport)obj.Clone();
                     }
                 }
             }

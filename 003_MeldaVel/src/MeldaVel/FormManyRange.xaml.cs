@@ -1069,7 +1069,7 @@ namespace MeldaVel
                         if (!objectId.ObjectClass.DxfName.ToUpper().Equals("VIEWPORT"))
                             return false;
                         Viewport vp = transaction.GetObject(objectId, OpenMode.ForRead) as Viewport;
-                        listVV.Add(vp);
+                        listVV.Add((Viewport)vp.Clone());
                     }
                     transaction.Commit();
                     //按照x方向顺序进行排序，后期文字匹配对应关系会比较简单

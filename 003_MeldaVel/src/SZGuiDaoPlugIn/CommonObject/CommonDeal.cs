@@ -742,12 +742,12 @@ namespace MeldaVel
                         if (IsInRange(m_ptRightUp, ptMin, ptMax))
                         {
                             objTrans.Commit();
-                            return viewPort;
+                            return (Viewport)viewPort.Clone();
                         }
                         else if (IsInRange(m_pLeftDown, ptMin, ptMax))
                         {
                             objTrans.Commit();
-                            return viewPort;
+                            return (Viewport)viewPort.Clone();
                         }
                     }
                     objTrans.Commit();
